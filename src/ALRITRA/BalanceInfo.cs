@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace ALRITRA
+{
+    public class BalanceInfo
+    {
+        public int assetType;
+        public string currencyCode;
+        public float amount;
+    }
+}

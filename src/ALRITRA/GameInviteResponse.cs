@@ -1,0 +1,9 @@
+using Newtonsoft.Json;
+
+namespace ALRITRA
+{
+    public class GameInviteResponse : BaseResponse
+    {
+        public InviteConfig data;
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace ALRITRA
+{
+    public class GameRandomAward
+    {
+        public List<GameAward> list;
+        public int interval;
+    }
+}

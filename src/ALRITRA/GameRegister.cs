@@ -1,0 +1,8 @@
+namespace ALRITRA
+{
+    public class GameRegister
+    {
+        public GameAward award;
+        public bool taked;
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace ALRITRA
+{
+    public class GameTurntable
+    {
+        public List<GameAward> awards;
+    }
+}

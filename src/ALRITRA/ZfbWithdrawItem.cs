@@ -1,0 +1,42 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace ALRITRA
+{
+    /// <summary>
+    /// One Alipay option; the amount is in yuan and shown with two decimals.
+    /// </summary>
+    public class ZfbWithdrawItem : MonoBehaviour
+    {
+        public Text accountText;
+
+        public Color grayColor;
+
+        public Color blueColor;
+
+        public Image bgImage;
+
+        public float amount;
+
+        public void SetAmount(float amount)
+        {
+            this.amount = amount;
+            accountText.text = amount.ToString("f2") + "元";
+        }
+
+        public void Selected(bool done)
+        {
+            SwitchToGray(bgImage,!done);
+            // A selected item has a colored background and gray text; an unselected one has a gray
+            // background and blue text.
+            accountText.color = done ? grayColor : blueColor;
+        }
+
+        private void SwitchToGray(Image image, bool gray)
+        {
+            int temp = (gray ? 1 : 0);
+            //灰度系数（0--1）
+            image.material.SetFloat("_GrayScale", temp);
+        }
+    }
+}
