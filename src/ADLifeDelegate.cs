@@ -1,12 +1,5 @@
 using ALRITRA;
 
-public delegate void AdShowCallback();
-
-/// <summary>
-/// The parameter holds a dismiss reason, not a yes/no result, whatever its name says.
-/// </summary>
-public delegate void AdOpenCallback(TPRedDismissReason success);
-
 public class ADLifeDelegate : TPRedLifeDelegate
 {
     private AdOpenCallback openSuccessCallback;

@@ -6,7 +6,7 @@ using ALRITRA;
 /// </summary>
 public enum UIType
 {
-    Fixed,  //固定界面
+    Persistent,  //固定界面
     Single, //页面独占界面
     Normal, //普通窗口界面
 }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ALRITRA;
 using Solrifen.Unity;
-using Solrifen.Unity.CommonDelegate;
+using static Solrifen.Unity.CommonDelegate;
 using DG.Tweening;
 using UnityEngine;
 

@@ -6,12 +6,12 @@ using Solrifen.Unity;
 public class SDKMananger : Singleton<SDKMananger>
 {
     /// <summary>
-    /// This only registers listeners. Nothing is requested until a LOGIN_USERINFO_NOTIFY event
+    /// This only registers listeners. Nothing is requested until an EVENT_LOGIN_SUCCESS event
     /// arrives.
     /// </summary>
     public void Init()
     {
-        EventDispatcher.AddEventListener<float>(CommonEventType.UPDATE_COIN_DATA, (float coinAmount) =>
+        EventDispatcher.AddEventListener<float>(TPEventConst.EVENT_BALANCE_COIN_CHANGED, (float coinAmount) =>
         {
 
         });
@@ -19,7 +19,7 @@ public class SDKMananger : Singleton<SDKMananger>
         // This runs on every login notification, so a repeated login fetches sign data and every
         // switch again. The requests are not chained, so no callback may assume another has
         // already run.
-        EventDispatcher.AddEventListener<UserInfo>(CommonEventType.LOGIN_USERINFO_NOTIFY, (UserInfo userInfo) =>
+        EventDispatcher.AddEventListener<UserInfo>(TPEventConst.EVENT_LOGIN_SUCCESS, (UserInfo userInfo) =>
         {
             // dailyEnvelopeMax is only logged. On failure nothing happens and there is no retry.
             GameNetCategory.FetchCustomGameInfo(TPRequestMgr<GameNet>.Instance, "Sign", (success, code, errMsg, gameRed) =>
@@ -140,7 +140,7 @@ public class SDKMananger : Singleton<SDKMananger>
                 }
             });
         });
-        EventDispatcher.AddEventListener<string, string>(CommonEventType.UPDATE_NICKNAMEAVATAR, (string nickname, string avatar) =>
+        EventDispatcher.AddEventListener<string, string>(TPEventConst.EVENT_WX_INFO_CHANGED, (string nickname, string avatar) =>
         {
 
          });

@@ -1,5 +1,4 @@
 using System;
-using TP.NetDelegate;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,4 @@
-using Tencent.Security;
 using ALRITRA;
-using TP.NetDelegate;
 using UnityEngine;
 using UnityEngine.UI;
 

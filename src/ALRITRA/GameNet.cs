@@ -134,14 +134,14 @@ namespace ALRITRA
 
         public string Encrypt(string input)
         {
-            return input.Encrypt(AES_KEY, AES_IV);
+            return AESUtil.Encrypt(input, AES_KEY, AES_IV);
         }
 
         public string Decrypt(string input)
         {
             if (input.IsBase64String())
             {
-                return input.Decrypt(AES_KEY, AES_IV);
+                return AESUtil.Decrypt(input, AES_KEY, AES_IV);
             }
 
             return input;
@@ -214,7 +214,7 @@ namespace ALRITRA
                 });
         }
 
-        public void StatAd(string gameCode, int adType, int adAction = 1)
+        public void StatAd(string gameCode, int adType = 0, int adAction = 1)
         {
             GameServerRequest gameServerRequest = CreateRequest(gameCode, null);
             GameServerAdStat adStat = new GameServerAdStat();

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
+using Solrifen.Unity;
 
 namespace ALRITRA
 {

@@ -77,7 +77,7 @@ namespace ALRITRA
             lifeDelegate?.OnShow();
             canvasGroup.alpha = 0;
             ShortcutExtensions46.DOFade(canvasGroup, 1, 0.3f);
-            closeBtn.StartTimer();
+            closeBtn.StartTimer(0, 0);
             gameCode = code;
             passData = data;
             useCloseAnim = useAnim;

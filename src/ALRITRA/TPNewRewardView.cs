@@ -5,10 +5,8 @@ using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
 using Solrifen.Unity;
-using ADPeopleServerAPI;
 using System.Collections.Generic;
 using System;
-using com.welveren.ad;
 
 namespace ALRITRA
 {

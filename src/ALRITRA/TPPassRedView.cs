@@ -1,13 +1,11 @@
 using UnityEngine.Events;
 using Solrifen.Unity;
 using DG.Tweening;
-using ADPeopleServerAPI;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.UI;
-using com.welveren.ad;
 
 namespace ALRITRA
 {

@@ -72,13 +72,13 @@ namespace ALRITRA
 
             // These four listeners are removed both in OnBackClick and in Dismiss, so every exit
             // path must keep them paired with these adds.
-            EventDispatcher.AddEventListener<float>((int)TPEventConstants.OnBalanceChanged, OnBalanceChanged);
-            EventDispatcher.AddEventListener<int>((int)TPEventConstants.OnThirdPartTypeChanged, OnThirdPartTypeChanged);
+            EventDispatcher.AddEventListener<float>(TPEventConst.EVENT_BALANCE_COIN_CHANGED, OnBalanceChanged);
+            EventDispatcher.AddEventListener<int>(TPEventConst.EVENT_THIRD_PART_TYPE_CHANGED, OnThirdPartTypeChanged);
 
             // Both withdraw screens raise a close event on exit; each one restores the native ad
             // and the tip that were hidden when leaving this screen.
-            EventDispatcher.AddEventListener((int)TPEventConstants.OnWithdrawClose, OnWithdrawClose);
-            EventDispatcher.AddEventListener((int)TPEventConstants.OnZfbWithdrawClose, OnWithdrawClose);
+            EventDispatcher.AddEventListener(TPEventConst.EVENT_WX_WITHDRAW_CLOSE, OnWithdrawClose);
+            EventDispatcher.AddEventListener(TPEventConst.EVENT_ZFB_WITHDRAW_CLOSE, OnWithdrawClose);
 
             ButtonClickHelper.AddClickEvent(withdrawBtn, OnWithdrawClick);
             ButtonClickHelper.AddClickEvent(invitelBtn, OnInvitelClick);
@@ -252,13 +252,13 @@ namespace ALRITRA
                 ShowMixtureAdByClient();
             }
             EventTrackCategory.Track(SdkMgr.EventTracker, "头像-返回-点击", null);
-            EventDispatcher.RemoveEventListener<float>((int)TPEventConstants.OnBalanceChanged,
+            EventDispatcher.RemoveEventListener<float>(TPEventConst.EVENT_BALANCE_COIN_CHANGED,
                 OnBalanceChanged);
-            EventDispatcher.RemoveEventListener<int>((int)TPEventConstants.OnThirdPartTypeChanged,
+            EventDispatcher.RemoveEventListener<int>(TPEventConst.EVENT_THIRD_PART_TYPE_CHANGED,
                 OnThirdPartTypeChanged);
 
-            EventDispatcher.RemoveEventListener((int)TPEventConstants.OnWithdrawClose, OnWithdrawClose);
-            EventDispatcher.RemoveEventListener((int)TPEventConstants.OnZfbWithdrawClose, OnWithdrawClose);
+            EventDispatcher.RemoveEventListener(TPEventConst.EVENT_WX_WITHDRAW_CLOSE, OnWithdrawClose);
+            EventDispatcher.RemoveEventListener(TPEventConst.EVENT_ZFB_WITHDRAW_CLOSE, OnWithdrawClose);
             DismissNativeAd();
             RemoveFromSuperView();
         }
@@ -285,13 +285,13 @@ namespace ALRITRA
 
         public override bool Dismiss()
         {
-            EventDispatcher.RemoveEventListener<float>((int)TPEventConstants.OnBalanceChanged,
+            EventDispatcher.RemoveEventListener<float>(TPEventConst.EVENT_BALANCE_COIN_CHANGED,
                 OnBalanceChanged);
-            EventDispatcher.RemoveEventListener<int>((int)TPEventConstants.OnThirdPartTypeChanged,
+            EventDispatcher.RemoveEventListener<int>(TPEventConst.EVENT_THIRD_PART_TYPE_CHANGED,
                 OnThirdPartTypeChanged);
 
-            EventDispatcher.RemoveEventListener((int)TPEventConstants.OnWithdrawClose, OnWithdrawClose);
-            EventDispatcher.RemoveEventListener((int)TPEventConstants.OnZfbWithdrawClose, OnWithdrawClose);
+            EventDispatcher.RemoveEventListener(TPEventConst.EVENT_WX_WITHDRAW_CLOSE, OnWithdrawClose);
+            EventDispatcher.RemoveEventListener(TPEventConst.EVENT_ZFB_WITHDRAW_CLOSE, OnWithdrawClose);
             DismissNativeAd();
             return base.Dismiss();
         }

@@ -362,14 +362,14 @@ namespace ALRITRA
             RemoveFromSuperView();
             // The view is removed first, then the close event lets the entrance view restore its
             // ad and tip.
-            EventDispatcher.TriggerEvent((int)TPEventConstants.OnWithdrawClose);
+            EventDispatcher.TriggerEvent(TPEventConst.EVENT_WX_WITHDRAW_CLOSE);
         }
 
         public override bool Dismiss()
         {
             // Dismiss also raises the close event, so paths through both Dismiss and OnBackClick
             // can raise it twice.
-            EventDispatcher.TriggerEvent((int)TPEventConstants.OnWithdrawClose);
+            EventDispatcher.TriggerEvent(TPEventConst.EVENT_WX_WITHDRAW_CLOSE);
             return base.Dismiss();
         }
     }

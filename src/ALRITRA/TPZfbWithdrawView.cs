@@ -46,7 +46,7 @@ namespace ALRITRA
             ButtonClickHelper.AddClickEvent(backBtn, (GameObject obj) =>
             {
                 RemoveFromSuperView();
-                EventDispatcher.TriggerEvent((int) TPEventConstants.OnZfbWithdrawClose);
+                EventDispatcher.TriggerEvent(TPEventConst.EVENT_ZFB_WITHDRAW_CLOSE);
             });
 
             foreach (var item in items)

@@ -29,7 +29,8 @@ namespace ALRITRA
     public enum TPCDRedType
     {
         Fix,
-        Auto
+        Auto,
+        General
     }
 
     public interface TPDailyTaskDelegate

@@ -28,7 +28,7 @@ namespace ALRITRA
         {
             base.Init();
             IUListItemView uListItemView = itemPrefab.GetComponent<IUListItemView>();
-            itemSize = uListItemView.GetItemSize();
+            itemSize = uListItemView.GetItemSize(null);
             lstItems = new List<GameObject>();
         }
 

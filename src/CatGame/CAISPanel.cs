@@ -21,14 +21,14 @@ namespace CatGame
         {
             if (string.IsNullOrWhiteSpace(InputFieldName.text))
             {
-                Notification notify = new Notification((int)EventCode.ShowTips);
+                Notification notify = new Notification(FortuneEvent.ShowTips);
                 notify.SetString("Tips", "名字错误！！！！！");
                 notify.Send();
                 return;
             }
             if (IsChina(InputFieldName.text) == false)
             {
-                Notification notify = new Notification((int)EventCode.ShowTips);
+                Notification notify = new Notification(FortuneEvent.ShowTips);
                 notify.SetString("Tips", "中文名！！！！！");
                 notify.Send();
                 return;
@@ -36,14 +36,14 @@ namespace CatGame
             // IsChina already passed above, so this only rejects single-character names.
             if (IsChina(InputFieldName.text) && InputFieldName.text.Length < 2)
             {
-                Notification notify = new Notification((int)EventCode.ShowTips);
+                Notification notify = new Notification(FortuneEvent.ShowTips);
                 notify.SetString("Tips", "你全名只有一个字？");
                 notify.Send();
                 return;
             }
             if (string.IsNullOrWhiteSpace(InputFieldID.text))
             {
-                Notification notify = new Notification((int)EventCode.ShowTips);
+                Notification notify = new Notification(FortuneEvent.ShowTips);
                 notify.SetString("Tips", "身份证号码错误！！！！！");
                 notify.Send();
                 return;
@@ -52,14 +52,14 @@ namespace CatGame
             // here.
             if (string.IsNullOrWhiteSpace(InputFieldID.text) || CheckIDCard(InputFieldID.text) == false)
             {
-                Notification notify = new Notification((int)EventCode.ShowTips);
+                Notification notify = new Notification(FortuneEvent.ShowTips);
                 notify.SetString("Tips", "身份证号码错误！！！！！");
                 notify.Send();
                 return;
             }
             // The adult/minor message is shown before saving, and the ID is stored whatever that
             // result is.
-            Notification notify2 = new Notification((int)EventCode.ShowTips);
+            Notification notify2 = new Notification(FortuneEvent.ShowTips);
             notify2.SetString("Tips", GetUserState(InputFieldID.text));
             notify2.Send();
 

@@ -26,11 +26,11 @@ namespace CatGame
             itemBox = Resources.Load<ItemBox>("itme");
             // Handlers are registered every time InIt runs; calling it twice would register each
             // handler twice.
-            MessageDispacher.Instance.AddNotification(MesNoti.Placement, Placement);
-            MessageDispacher.Instance.AddNotification(MesNoti.Upgrade, Upgrade);
-            MessageDispacher.Instance.AddNotification(MesNoti.ItemBoxContainer, ItemBoxContainer);
-            MessageDispacher.Instance.AddNotification(MesNoti.AddNewEntity, AddNewEntity);
-            MessageDispacher.Instance.AddNotification(MesNoti.RemoveItemBox, RemoveItemBox);
+            MessageDispacher.Instance.AddNotification(FortuneEvent.placement, Placement);
+            MessageDispacher.Instance.AddNotification(FortuneEvent.Upgrade, Upgrade);
+            MessageDispacher.Instance.AddNotification(FortuneEvent.container, ItemBoxContainer);
+            MessageDispacher.Instance.AddNotification(FortuneEvent.addNewEntity, AddNewEntity);
+            MessageDispacher.Instance.AddNotification(FortuneEvent.removeItemBox, RemoveItemBox);
         }
         /// <summary>
         /// 移除itembox
@@ -100,7 +100,7 @@ namespace CatGame
             grid.occupy = true;
 
             //放置的信息
-            Notification notification = new Notification(MesNoti.SaveEntityInfo);
+            Notification notification = new Notification(FortuneEvent.gridIdChange);
             // The moved entity is sent so the new gridId can be saved.
             notification.SetItem("entity", dragItem.entity);
             notification.Send();

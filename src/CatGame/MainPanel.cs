@@ -77,8 +77,8 @@ namespace CatGame
             catObj = GetComponentInChildren<catAnimation>();//展览区公用这一个脚本 让变量等于获得到的组件
             Game.instance.gridMgr.InIt(transform.Find("Panel"));
             Game.instance.gridMgr.Refresh();
-            MessageDispacher.Instance.AddNotification((int)EventCode.ShowTips, ShowTips);
-            MessageDispacher.Instance.AddNotification((int)EventCode.ItmeChange, ItmeChange2);
+            MessageDispacher.Instance.AddNotification(FortuneEvent.ShowTips, ShowTips);
+            MessageDispacher.Instance.AddNotification(FortuneEvent.itmeChange, ItmeChange2);
             MessageDispacher.Instance.AddNotification(FortuneEvent.SpliceCountChange, SpliceCountChange);
             MessageDispacher.Instance.AddNotification(FortuneEvent.MaxUpgrade, MaxUpgrade);
             MessageDispacher.Instance.AddNotification(FortuneEvent.MainPanelUpadte, LoadPlayerScenic);
@@ -101,7 +101,7 @@ namespace CatGame
             base.OnLoad();
             AddClick(btnPurchase, (go, ob) =>
             {
-                Notification notifications = new Notification((int)EventCode.PanelMask);
+                Notification notifications = new Notification(FortuneEvent.buy);
                 notifications.Send();
             });
             AddClick(btnGuide, (go, ob) =>

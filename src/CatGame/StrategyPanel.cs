@@ -38,7 +38,7 @@ namespace CatGame
             // Answering after the last question only shows a tip and changes no progress.
             if (currentIndex >= count)
             {
-                Notification tips = new Notification(MesNoti.Tips);
+                Notification tips = new Notification(FortuneEvent.ShowTips);
                 tips.SetString("Tips", "完成答题！！！！！");
                 tips.Send();
                 return;
@@ -51,7 +51,7 @@ namespace CatGame
             {
                 if (currentIndex < count)
                 {
-                    Notification tips = new Notification(MesNoti.Tips);
+                    Notification tips = new Notification(FortuneEvent.ShowTips);
                     tips.SetString("Tips", "恭喜答对了");
                     tips.Send();
                     //播放答题成功
@@ -62,7 +62,7 @@ namespace CatGame
                 }
                 else
                 {
-                    Notification tips = new Notification(MesNoti.Tips);
+                    Notification tips = new Notification(FortuneEvent.ShowTips);
                     tips.SetString("Tips", "全部通过啦！！！！！");
                     tips.Send();
                 }
@@ -72,7 +72,7 @@ namespace CatGame
             }
             else
             {
-                Notification tips = new Notification(MesNoti.Tips);
+                Notification tips = new Notification(FortuneEvent.ShowTips);
                 tips.SetString("Tips", "答错咯！！！！！");
                 tips.Send();
                 //进度下一题
@@ -109,7 +109,7 @@ namespace CatGame
                 // When all are complete the first question is shown again, and the subtitle is
                 // then set to count of count.
                 CurrentStrategy = SetStrategy(0);
-                Notification tips = new Notification(MesNoti.Tips);
+                Notification tips = new Notification(FortuneEvent.ShowTips);
                 tips.SetString("Tips", "完成答题已经全部通过！！");
                 tips.Send();
                 TextSubtitle.text = $"第{currentIndex.ToString()}/{count.ToString()}题";

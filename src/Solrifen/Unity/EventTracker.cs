@@ -18,7 +18,7 @@ namespace Solrifen.Unity
         /// <param name="configVersionId"> 版本埋点Demo对应的versionId</param>
         /// <param name="dic"> 扩展参数</param>
         public void TrackEvent(string eventName, string eventId, string configVersionId,
-            Dictionary<string, string> dic)
+            Dictionary<string, string> dic = null)
         {
             // Does nothing off Android or before init, and no error is raised.
             if (Application.platform == RuntimePlatform.Android)

@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// Hands the pointer events of its GameObject on to plain callbacks. Get reuses the listener
+/// already on the object, so callbacks added through several Get calls all run.
+/// </summary>
+public class EventTriggerListener : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler
+{
+    public delegate void VoidDelegate(GameObject go);
+    public VoidDelegate onClick;
+    public VoidDelegate onDown;
+    public VoidDelegate onUp;
+
+    public static EventTriggerListener Get(GameObject go)
+    {
+        EventTriggerListener listener = go.GetComponent<EventTriggerListener>();
+        if (listener == null) listener = go.AddComponent<EventTriggerListener>();
+        return listener;
+    }
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        if (onClick != null) onClick(gameObject);
+    }
+
+    public void OnPointerDown(PointerEventData eventData)
+    {
+        if (onDown != null) onDown(gameObject);
+    }
+
+    public void OnPointerUp(PointerEventData eventData)
+    {
+        if (onUp != null) onUp(gameObject);
+    }
+}
