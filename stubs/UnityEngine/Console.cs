@@ -119,6 +119,7 @@ namespace UnityEngine
                     case Image i:
                         var s = i.enabled ? i.sprite != null ? "sprite " + i.sprite.name : "image" : "image off";
                         if (i.type == Image.Type.Filled) s += $" fill {i.fillAmount:0.##}";
+                        if (i.rectTransform.sizeDelta != new Vector2(100, 100)) s += $" size {i.rectTransform.sizeDelta.x:0}x{i.rectTransform.sizeDelta.y:0}";
                         parts.Add(s); break;
                     case Slider sl: parts.Add($"slider {sl.value:0.##}"); break;
                     case Scrollbar sb2: parts.Add($"scrollbar {sb2.value:0.##}"); break;
