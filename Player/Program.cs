@@ -11,6 +11,8 @@ public static class Program
     public static void Main(string[] args)
     {
         Console.OutputEncoding = System.Text.Encoding.UTF8;
+        // The phone's locale.
+        System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("zh-CN");
         BuildScene();
         PlayerConsole.Run(Console.In);
     }
@@ -37,6 +39,8 @@ public static class Program
         tpCanvas.sortingOrder = 100;
         tp.AddComponent<CanvasScaler>().referenceResolution = new Vector2(1080, 1920);
         tp.AddComponent<TPCanvas>();
+        var red = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("RedManager"), tp.transform);
+        red.name = "RedManager";
 
         new GameObject("TPSDK").AddComponent<TPSDK>().autoLogin = true;
 

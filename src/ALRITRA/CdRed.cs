@@ -199,7 +199,7 @@ namespace ALRITRA
 
         /// <summary>
         /// Checks in order: daily limit, remaining countdown, then the optional block timer,
-        /// reporting the first failure to the delegates.
+        /// reporting the first failure to the delegates; then opens the view of its type.
         /// </summary>
         public void OpenRed(bool useCloseAnim = false, bool fromuser = false, bool blockT = false)
         {
@@ -222,9 +222,21 @@ namespace ALRITRA
                 return;
             }
             fromUser = fromuser;
-            if (cdRedtype != TPCDRedType.General && cdRedtype != TPCDRedType.Auto)
+            // Each type opens its own view; the view reports back through PassLifeImp.
+            switch (cdRedtype)
             {
-                this.OnFailed(TPRedDismissReason.NoInitialized);
+                case TPCDRedType.General:
+                    TPCdRedView.Triggered(gameCode, gameData, new PassLifeImp(this), useCloseAnim);
+                    break;
+                case TPCDRedType.Auto:
+                    TPCdRedAutoView.Triggered(gameCode, gameData, animPosition, new PassLifeImp(this));
+                    break;
+                case TPCDRedType.Fix:
+                    TPCdRedFixView.Triggered(gameCode, gameData, animPosition, new PassLifeImp(this));
+                    break;
+                default:
+                    this.OnFailed(TPRedDismissReason.NoInitialized);
+                    break;
             }
         }
 

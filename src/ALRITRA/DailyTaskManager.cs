@@ -148,9 +148,28 @@ namespace ALRITRA
 
         }
 
+        /// <summary>
+        /// Counts one step of the task type for today, saves it, and tells the status listener.
+        /// The day is checked first, so a step made before the first fetch is kept.
+        /// </summary>
         public void CompleteStep(string bizType)
         {
             Debug.Log("CompleteStep: " + bizType);
+            UpdateLocalProccess();
+            if (!progressCacheDict.ContainsKey(bizType))
+            {
+                progressCacheDict.Add(bizType, new ProgressCache());
+            }
+            progressCacheDict[bizType].completedTimes++;
+            PlayerPrefs.SetString(KEY_PROGRESS, JsonConvert.SerializeObject(progressCacheDict));
+            foreach (var TaskData in taskProgressDataDict.Values)
+            {
+                if (TaskData.gameDailyTaskData.bizType == bizType && TaskData.completedTimes < TaskData.gameDailyTaskData.reachGoal)
+                {
+                    TaskData.completedTimes++;
+                }
+            }
+            taskStatusListener?.OnCallback(CanReceive());
         }
 
         /// <summary>

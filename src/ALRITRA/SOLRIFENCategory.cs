@@ -39,8 +39,7 @@ namespace ALRITRA
 
         /// <summary>
         /// Returns with no callback when ads are off or this adId is already in flight. didShow,
-        /// didFail and didHide are invoked without null checks, and didReward is only tested for
-        /// null, never called.
+        /// didFail and didHide are invoked without null checks.
         /// </summary>
         public static void ShowMixtureAdByClient(this MixtureAd mixtureAd, string adId, ADDelegate.DidShow didShow = null, ADDelegate.DidFail didFail = null, ADDelegate.DidReward didReward = null, ADDelegate.DidHide didHide = null, ADDelegate.DidClick didClick = null, bool showLoading = false, string eventName = "")
         {
@@ -135,7 +134,10 @@ namespace ALRITRA
                 }
             }, (backAdId) =>
             {
-                didShow(backAdId);
+                if (didReward != null)
+                {
+                    didReward(backAdId);
+                }
             }, (backAdId) =>
             {
                 // Counts one watched ad on every close when a reward callback was supplied, even

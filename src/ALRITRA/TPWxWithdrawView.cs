@@ -281,9 +281,6 @@ namespace ALRITRA
             SdkMgr.MixtureAd.ShowMixtureAdByClient("激励-提现",
                 (String adId) => { 
                 },
-                (String adId) =>
-                {
-                },
                 (String adId) => { 
                     TPToastView.Show("播放广告失败", false, 2);
                     Debug.Log("提现激励广告播放失败，不能提现");
@@ -312,7 +309,7 @@ namespace ALRITRA
                             }
                         });
                 },
-                null, true, "");
+                null, null, true, "");
         }
 
         void OnBindClick(GameObject obj)

@@ -111,8 +111,8 @@ namespace ALRITRA
             int amount = int.Parse(obj.name);
             currentItem = obj.GetComponent<ZfbWithdrawItem>();
             // The balance check happens at selection time, so an unaffordable option can never be
-            // picked.
-            if (currentItem.amount > TPGlobalData.coinAmount)
+            // picked. The option is in yuan and coinAmount in ten-thousandths of a yuan.
+            if (currentItem.amount * 10000 > TPGlobalData.coinAmount)
             {
                 currentItem = null;
                 TPToastView.Show("当前余额不足!", false, 2);
@@ -153,14 +153,14 @@ namespace ALRITRA
 
         private void OnConfirmClick(GameObject obj)
         {
-            // Sends currentItem.amount unchanged and subtracts the same value from coinAmount,
-            // which is kept in ten-thousandths of a yuan.
+            // Sends currentItem.amount in yuan and subtracts it from coinAmount in ten-thousandths
+            // of a yuan.
             TPRequestMgr<UmkNet>.Instance.RequestWithdraw(aliAccountInput.text, nameInput.text, currentItem.amount, "Zhifubao", (success, withdrawResultData) =>
             {
                 if (success)
                 {
                     TPToastView.Show("提现申请已提交!", false, 2);
-                    TPGlobalData.coinAmount -= currentItem.amount;
+                    TPGlobalData.coinAmount -= currentItem.amount * 10000;
                     accountText.text = (TPGlobalData.coinAmount/10000f).ToString("f2") + "元";
                     confirmPanel.SetActive(false);
                 }

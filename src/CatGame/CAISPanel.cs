@@ -65,6 +65,7 @@ namespace CatGame
 
             Game.instance.dataService.playerData.CAIS = 1;
             Game.instance.dataService.playerData.iDCardNo = InputFieldID.text;
+            Utility.Save(Game.instance.dataService.playerData, "PlayerData");
             Close();
         }
         /// <summary>  

@@ -110,6 +110,9 @@ namespace CatGame
 				{
 					Debug.Log(" 城市下打卡记录 " + _playerData.recordCount[i]);
 				}
+				// The saved exhibition cat loads as its own copy; point it back at the same cat in
+				// entityList, which ItemBox.Init and Compound compare by reference.
+				_playerData.exhibitionCat = _playerData.entityList.Find(p => p.gridId == _playerData.exhibitionCat?.gridId);
 
 			}
 
@@ -338,15 +341,16 @@ namespace CatGame
 					return;
 				}
 
-				Utility.Save(_playerData, "PlayerData");
-
 				//加载新城市地图
 				_playerData.currentMap = GetMap(_playerData.currentCityID);
+				Utility.Save(_playerData, "PlayerData");
 
 				Notification notify2 = new Notification(FortuneEvent.UPCrtyName);
 				notify2.SetString("UPCrtyName", _playerData.currentMap.name);
 				notify2.SetInt("UPCrtyClick", 1);
 				notify2.Send();
+				Notification notify4 = new Notification(FortuneEvent.MainPanelUpadte);
+				notify4.Send();
 			}
 
 

@@ -119,8 +119,7 @@ namespace CatGame
 			soundMgr.PlayBackgroundMusic(Manager<ResManager>.Instance.LoadAudio("music/BGM"), true);
 
 			soundMgr.SetBackgroundMusic(instance.dataService.playerData.music == 0);
-			// Effects follow the music setting; soundEffects is not read here.
-			soundMgr.SetEffectSound(instance.dataService.playerData.music == 0);
+			soundMgr.SetEffectSound(instance.dataService.playerData.soundEffects == 0);
 		}
         /// <summary>
         /// Sets the singleton first, since DataService and others read Game.instance during

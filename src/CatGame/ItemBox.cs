@@ -88,7 +88,7 @@ namespace CatGame
 					//猫
 					var notify = new Notification(100);
 					notify.SetItem("dragItem", this);
-					notify.SetItem("gridItem", targetPos.GetComponent<ItemBox>());
+					notify.SetItem("gridItem", targetPos.GetComponentInChildren<ItemBox>());
 
 					notify.Send();
 				}

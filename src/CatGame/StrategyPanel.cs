@@ -46,6 +46,7 @@ namespace CatGame
 
             //标记完成
             Game.instance.dataService.playerData.currentMap.strategyList[currentIndex].isComplete = true;
+            Utility.Save(Game.instance.dataService.playerData, "PlayerData");
             currentIndex++;
             if (go == correctGameObject)//选对
             {

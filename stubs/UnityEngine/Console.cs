@@ -117,7 +117,7 @@ namespace UnityEngine
                     case InputField f: parts.Add($"input \"{f.text}\""); break;
                     case Text t when g.GetComponentInParent<InputField>() == null || t.text != g.GetComponentInParent<InputField>().text: parts.Add($"\"{t.text}\""); break;
                     case Image i:
-                        var s = i.enabled ? i.sprite != null ? "sprite " + i.sprite.name : "image" : "image off";
+                        var s = i.enabled ? i.sprite != null ? ("sprite " + i.sprite.name).Trim() : "image" : "image off";
                         if (i.type == Image.Type.Filled) s += $" fill {i.fillAmount:0.##}";
                         if (i.rectTransform.sizeDelta != new Vector2(100, 100)) s += $" size {i.rectTransform.sizeDelta.x:0}x{i.rectTransform.sizeDelta.y:0}";
                         parts.Add(s); break;
@@ -125,6 +125,7 @@ namespace UnityEngine
                     case Scrollbar sb2: parts.Add($"scrollbar {sb2.value:0.##}"); break;
                     case Toggle tg: parts.Add(tg.isOn ? "on" : "off"); break;
                     case Selectable b when !b.interactable: parts.Add("disabled"); break;
+                    case CanvasGroup cg when cg.alpha == 0: parts.Add("alpha 0"); break;
                 }
             return parts.Count == 0 ? "" : " [" + string.Join(", ", parts) + "]";
         }
@@ -138,7 +139,7 @@ namespace UnityEngine
             var name = full.Substring(dot + 1);
             var given = args.Skip(1).ToArray();
             var method = type.GetMethods(BindingFlags.Public | BindingFlags.Static | BindingFlags.Instance | BindingFlags.FlattenHierarchy)
-                .Where(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional) <= given.Length && m.GetParameters().Length >= given.Length)
+                .Where(m => m.Name == name && m.GetParameters().Count(p => !p.IsOptional && !IsParams(p)) <= given.Length && (m.GetParameters().Length >= given.Length || m.GetParameters().Any(IsParams)))
                 .OrderBy(m => m.GetParameters().Length).FirstOrDefault() ?? throw new Exception("no method " + full);
             object target = null;
             if (!method.IsStatic)
@@ -149,9 +150,19 @@ namespace UnityEngine
                 if (target == null) throw new Exception("no instance of " + type.Name);
             }
             var ps = method.GetParameters();
-            var values = ps.Select((p, i) => i < given.Length ? ConvertArg(given[i], p.ParameterType) : p.DefaultValue).ToArray();
+            var values = ps.Select((p, i) => IsParams(p) ? ParamsArray(p.ParameterType.GetElementType(), given.Skip(i).ToArray())
+                : i < given.Length ? ConvertArg(given[i], p.ParameterType) : p.DefaultValue).ToArray();
             var result = method.Invoke(target, values);
             if (method.ReturnType != typeof(void)) Console.Out.WriteLine("= " + (result ?? "null"));
+        }
+
+        static bool IsParams(ParameterInfo p) => p.IsDefined(typeof(ParamArrayAttribute), false);
+
+        static Array ParamsArray(Type element, string[] given)
+        {
+            var a = Array.CreateInstance(element, given.Length);
+            for (int i = 0; i < given.Length; i++) a.SetValue(element == typeof(object) ? given[i] : ConvertArg(given[i], element), i);
+            return a;
         }
 
         static object ConvertArg(string s, Type t)

@@ -73,6 +73,14 @@ namespace UnityEngine.Networking
         {
             try
             {
+                if (url.StartsWith("file://"))
+                {
+                    var path = url.Substring("file://".Length);
+                    responseCode = System.IO.File.Exists(path) ? 200 : 404;
+                    downloadHandler?.Received(responseCode == 200 ? System.IO.File.ReadAllBytes(path) : new byte[0]);
+                    isDone = true;
+                    return new UnityWebRequestAsyncOperation { webRequest = this };
+                }
                 var msg = new HttpRequestMessage(new HttpMethod(method), url);
                 if (uploadHandler?.bytes != null)
                 {

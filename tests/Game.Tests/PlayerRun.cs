@@ -8,13 +8,13 @@ namespace Game.Tests
     /// <summary>Runs the Player program on console commands with its own save folder; gives back what it printed.</summary>
     public static class PlayerRun
     {
-        static readonly object server = GameServer.ServerHost.Start(18080, Path.Combine(Directory.CreateTempSubdirectory("server").FullName, "server.json"));
+        public static readonly GameServer.ServerHost Server = GameServer.ServerHost.Start(18080, Path.Combine(Directory.CreateTempSubdirectory("server").FullName, "server.json"));
 
         public static string NewSave() => Directory.CreateTempSubdirectory("save").FullName;
 
         public static string Run(string save, params string[] commands)
         {
-            GC.KeepAlive(server);
+            GC.KeepAlive(Server);
             var start = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "Player.dll"))
             {
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true,
