@@ -58,8 +58,6 @@ namespace GameServer
             new TaskSetting { bizType = "default_passreward", title = "领取3次过关红包", reachGoal = 3, amount = 1000 },
             new TaskSetting { bizType = "default_wheelreward", title = "幸运转盘抽奖3次", reachGoal = 3, amount = 800 },
             new TaskSetting { bizType = "default_wechatbinding", title = "绑定微信", reachGoal = 1, amount = 2000 },
-            new TaskSetting { bizType = "cat_merge", title = "合成5次猫咪", reachGoal = 5, amount = 1000 },
-            new TaskSetting { bizType = "cat_checkin", title = "完成1次打卡", reachGoal = 1, amount = 1500 },
         };
 
         /// <summary>Withdrawal options (amount in yuan; 1 yuan = 10000 coins).</summary>

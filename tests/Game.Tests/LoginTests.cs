@@ -27,10 +27,12 @@ namespace Game.Tests
             Assert.Contains("OpenURL https://docs.example/download/privacyAgreement.html", output);
             var after = PlayerRun.Shown(output, 1);
             Assert.Contains("MainPanel", after);
+            Assert.Contains("headPortraits [sprite]", after);
             Assert.DoesNotContain("WeChatLogInPanel", after);
 
             var again = PlayerRun.Shown(PlayerRun.Run(save, "wait 6", "show UICanvas"));
             Assert.Contains("MainPanel", again);
+            Assert.Contains("headPortraits [sprite]", again);
             Assert.DoesNotContain("WeChatLogInPanel", again);
         }
     }

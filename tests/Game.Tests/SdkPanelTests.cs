@@ -45,12 +45,12 @@ namespace Game.Tests
                 "click TPRedSettleView(Clone)/closeBtn", "wait 2", "show TPDailyTaskView(Clone)", "show btnTask", "show btnCash");
             Assert.Contains("canReceiveButton", PlayerRun.Shown(output, 0));
             var list = PlayerRun.Shown(output, 1);
-            Assert.Equal(8, Regex.Matches(list, @"item\(Clone\)").Count);
+            Assert.Equal(6, Regex.Matches(list, @"item\(Clone\)").Count);
             var bind = Row(list, "绑定微信");
             Assert.Contains("progressTip [\"1/1\"]", bind);
             Assert.Contains("redPoint", bind);
             Assert.Contains("amout [\"0.20元\"]", bind);
-            Assert.Contains("progressTip [\"0/5\"]", Row(list, "合成5次猫咪"));
+            Assert.Contains("progressTip [\"0/3\"]", Row(list, "观看3次视频"));
             Assert.DoesNotContain("redPoint", Row(list, "观看3次视频"));
             var settle = PlayerRun.Shown(output, 2);
             Assert.Contains("awardText [\"0.20元\"]", settle);
@@ -183,6 +183,17 @@ namespace Game.Tests
             Assert.InRange((midnight - left).TotalMinutes, 0, 5);
             Assert.Contains("TPCdRedButton OnShowFailed : HomeRed  Reason:MaxLimit", output);
             Assert.DoesNotContain("TPCdRedFixView", PlayerRun.Shown(output, 1));
+        }
+
+        [Fact]
+        public void ClosedSurpriseEnvelopeLeavesItsButtonThatOpensItAgain()
+        {
+            var output = PlayerRun.Run(PlayerRun.NewSave(), Cmds(Login, "wait 30", "show MainPanel", "call SDKMananger.ShowAutoRed", "wait 1",
+                "click TPCdRedAutoView(Clone)/closeBtn", "wait 2", "show TPCanvas", "click btnAutoRed/btnGameObject", "wait 1", "show TPCanvas"));
+            Assert.DoesNotContain("btnAutoRed", PlayerRun.Shown(output, 0));
+            Assert.DoesNotContain("TPCdRedAutoView", PlayerRun.Shown(output, 1));
+            Assert.Contains("trackEvent autogame_entrance_click", output);
+            Assert.Contains("titleText [\"惊喜红包\"]", PlayerRun.Shown(output, 2));
         }
 
         [Fact]
