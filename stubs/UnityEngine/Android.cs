@@ -52,7 +52,6 @@ namespace UnityEngine
         public T Get<T>(string fieldName) => (T)Dispatch("get_" + fieldName, new object[0], typeof(T), false);
         public T GetStatic<T>(string fieldName) => (T)Dispatch("get_" + fieldName, new object[0], typeof(T), true);
         public void Set<T>(string fieldName, T val) => Dispatch("set_" + fieldName, new object[] { val }, null, false);
-        public void SetStatic<T>(string fieldName, T val) => Dispatch("set_" + fieldName, new object[] { val }, null, true);
         public void Dispose() { }
     }
 
@@ -61,7 +60,6 @@ namespace UnityEngine
         public AndroidJavaClass(string className) : base(className, (object)null) { }
     }
 
-    public class AndroidJavaProxy { public AndroidJavaProxy(string javaInterface) { } }
 
     /// <summary>Unity's UnitySendMessage: a native call back into the game, delivered on the next frame.</summary>
     public static class UnityPlayer

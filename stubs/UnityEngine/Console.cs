@@ -17,7 +17,7 @@ namespace UnityEngine
         public static void Run(TextReader input)
         {
             string line;
-            while (!Loop.quitRequested && (line = input.ReadLine()) != null)
+            while ((line = input.ReadLine()) != null)
             {
                 line = line.Trim();
                 if (line.Length == 0 || line.StartsWith("#")) continue;

@@ -38,13 +38,12 @@ namespace UnityEngine.Networking
         public Texture2D texture { get; private set; }
         internal override void Received(byte[] b) { base.Received(b); texture = new Texture2D(1, 1); texture.LoadImage(b); }
     }
-    public class UploadHandler : IDisposable { internal byte[] bytes; public byte[] data => bytes; public string contentType { get; set; } public void Dispose() { } }
+    public class UploadHandler : IDisposable { internal byte[] bytes; public byte[] data => bytes; public void Dispose() { } }
     public class UploadHandlerRaw : UploadHandler { public UploadHandlerRaw(byte[] data) { bytes = data; } }
     public class UnityWebRequestAsyncOperation : AsyncOperation { public UnityWebRequest webRequest { get; internal set; } }
 
     public class UnityWebRequest : IDisposable
     {
-        public const string kHttpVerbGET = "GET", kHttpVerbPOST = "POST";
         static readonly HttpClient client = new HttpClient();
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
         public string url { get; set; }
@@ -85,7 +84,7 @@ namespace UnityEngine.Networking
                 if (uploadHandler?.bytes != null)
                 {
                     msg.Content = new ByteArrayContent(uploadHandler.bytes);
-                    msg.Content.Headers.TryAddWithoutValidation("Content-Type", headers.TryGetValue("Content-Type", out var ct) ? ct : uploadHandler.contentType ?? "application/octet-stream");
+                    msg.Content.Headers.TryAddWithoutValidation("Content-Type", headers.TryGetValue("Content-Type", out var ct) ? ct : "application/octet-stream");
                 }
                 foreach (var h in headers)
                     if (!h.Key.Equals("Content-Type", StringComparison.OrdinalIgnoreCase)) msg.Headers.TryAddWithoutValidation(h.Key, h.Value ?? "");

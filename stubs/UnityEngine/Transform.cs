@@ -60,18 +60,14 @@ namespace UnityEngine
             get => parentT == null ? localEulerAngles : parentT.eulerAngles + localEulerAngles;
             set => localEulerAngles = parentT == null ? value : value - parentT.eulerAngles;
         }
-        public Quaternion localRotation { get => Quaternion.Euler(localEulerAngles); set => localEulerAngles = value.eulerAngles; }
         public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.eulerAngles; }
         public Vector3 up => Vector3.up;
         public Vector3 right => Vector3.right;
         public Vector3 forward => Vector3.forward;
-        public void Translate(Vector3 v) => localPosition += v;
-        public void Translate(Vector3 v, Space space) => position += v;
         public void Rotate(Vector3 e) => localEulerAngles += e;
         public void Rotate(float x, float y, float z) => localEulerAngles += new Vector3(x, y, z);
-        public void LookAt(Transform target) { }
-        public Vector3 TransformPoint(Vector3 p) => position + Vector3.Scale(p, lossyScale);
-        public Vector3 InverseTransformPoint(Vector3 p) { var s = lossyScale; var d = p - position; return new Vector3(d.x / s.x, d.y / s.y, d.z / s.z); }
+
+        public Transform Find(string path) => Loop.FindChild(this, path);
 
         public int GetSiblingIndex() => parentT == null ? Loop.Roots.IndexOf(gameObject) : parentT.children.IndexOf(this);
         public void SetSiblingIndex(int index)
@@ -80,13 +76,8 @@ namespace UnityEngine
             parentT.children.Remove(this);
             parentT.children.Insert(Math.Max(0, Math.Min(index, parentT.children.Count)), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
 
-        public Transform Find(string path) => Loop.FindChild(this, path);
-        public Transform FindChild(string path) => Find(path);
     }
 
     public class RectTransform : Transform
@@ -96,20 +87,11 @@ namespace UnityEngine
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
-        public Vector3 anchoredPosition3D { get => localPosition; set => localPosition = value; }
         public Vector2 offsetMin { get; set; }
         public Vector2 offsetMax { get; set; }
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
         public enum Axis { Horizontal, Vertical }
         public enum Edge { Left, Right, Top, Bottom }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size) => sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size) { }
-        public void GetWorldCorners(Vector3[] corners)
-        {
-            var r = rect; var p = position;
-            corners[0] = p + new Vector3(r.xMin, r.yMin); corners[1] = p + new Vector3(r.xMin, r.yMax);
-            corners[2] = p + new Vector3(r.xMax, r.yMax); corners[3] = p + new Vector3(r.xMax, r.yMin);
-        }
         internal override void CopyFrom(Transform o)
         {
             base.CopyFrom(o);

@@ -13,8 +13,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         [NonSerialized] internal List<Delegate> listeners = new List<Delegate>();
-        public void RemoveAllListeners() => listeners.Clear();
-        public int GetPersistentEventCount() => 0;
         protected void Raise(params object[] args) { foreach (var l in listeners.ToArray()) l.DynamicInvoke(args); }
     }
     [Serializable]
@@ -52,8 +50,6 @@ namespace UnityEngine.EventSystems
     {
         public PointerEventData(EventSystem es) : base(es) { }
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
         public GameObject pointerDrag { get; set; }
@@ -61,32 +57,22 @@ namespace UnityEngine.EventSystems
         public RaycastResult pointerCurrentRaycast { get; set; }
         public RaycastResult pointerPressRaycast { get; set; }
         public Camera enterEventCamera { get; set; }
-        public Camera pressEventCamera { get; set; }
-        public int clickCount { get; set; } = 1;
         public bool dragging { get; set; }
-        public int pointerId { get; set; }
         public PointerButton button { get; set; }
-        public bool eligibleForClick { get; set; } = true;
     }
 
     public interface IEventSystemHandler { }
     public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
     public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
     public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-    public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-    public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
     public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
     public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
     public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
     public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
-    public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
 
     public class EventSystem : UIBehaviour
     {
         public static EventSystem current { get; set; }
-        public GameObject currentSelectedGameObject { get; private set; }
-        public void SetSelectedGameObject(GameObject g) => currentSelectedGameObject = g;
-        public bool IsPointerOverGameObject() => false;
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> results) { if (eventData.pointerEnter != null) results.Add(new RaycastResult { gameObject = eventData.pointerEnter }); }
         protected override void OnEnable() { current = this; }
     }
@@ -132,9 +118,6 @@ namespace UnityEngine.UI
 {
     using UnityEngine.Events;
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-    public class Font : Object { }
 
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
@@ -149,64 +132,34 @@ namespace UnityEngine.UI
         public virtual Material material { get => m_Material != null ? m_Material : defaultMaterial; set => m_Material = value; }
         public RectTransform rectTransform => transform as RectTransform;
         public Canvas canvas => GetComponentInParent<Canvas>();
-        public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>();
         public virtual void SetNativeSize() { }
-        public virtual void SetAllDirty() { }
-        public virtual void SetVerticesDirty() { }
-        public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { var c = m_Color; c.a = alpha; m_Color = c; }
-        public void CrossFadeColor(Color target, float duration, bool ignoreTimeScale, bool useAlpha) => m_Color = target;
     }
-    public abstract class MaskableGraphic : Graphic { public bool maskable { get; set; } = true; }
 
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         [SerializeField] Sprite m_Sprite;
         [SerializeField] Sprite m_OverrideSprite;
         [SerializeField] Type m_Type;
         [SerializeField] float m_FillAmount = 1f;
-        [SerializeField] FillMethod m_FillMethod;
-        [SerializeField] bool m_PreserveAspect;
         public Sprite sprite { get => m_Sprite; set => m_Sprite = value; }
         public Sprite overrideSprite { get => m_OverrideSprite ?? m_Sprite; set => m_OverrideSprite = value; }
         public Type type { get => m_Type; set => m_Type = value; }
         public float fillAmount { get => m_FillAmount; set => m_FillAmount = Mathf.Clamp01(value); }
-        public FillMethod fillMethod { get => m_FillMethod; set => m_FillMethod = value; }
-        public bool preserveAspect { get => m_PreserveAspect; set => m_PreserveAspect = value; }
-        public int fillOrigin { get; set; }
-        public bool fillClockwise { get; set; }
     }
-    public class RawImage : MaskableGraphic { [SerializeField] Texture m_Texture; public Texture texture { get => m_Texture; set => m_Texture = value; } }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         [SerializeField] string m_Text = "";
-        [SerializeField] int m_FontSize = 14;
-        [SerializeField] TextAnchor m_Alignment;
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
-        public int fontSize { get => m_FontSize; set => m_FontSize = value; }
-        public TextAnchor alignment { get => m_Alignment; set => m_Alignment = value; }
-        public Font font { get; set; }
-        public FontStyle fontStyle { get; set; }
-        public bool supportRichText { get; set; } = true;
-        public bool resizeTextForBestFit { get; set; }
-        public float lineSpacing { get; set; } = 1;
-        public float preferredWidth => m_Text.Length * m_FontSize;
-        public float preferredHeight => m_FontSize;
     }
 
     public abstract class BaseMeshEffect : UIBehaviour { }
-    public class Shadow : BaseMeshEffect { [SerializeField] Color m_EffectColor = Color.black; public Color effectColor { get => m_EffectColor; set => m_EffectColor = value; } public Vector2 effectDistance { get; set; } }
+    public class Shadow : BaseMeshEffect { [SerializeField] Color m_EffectColor = Color.black; public Color effectColor { get => m_EffectColor; set => m_EffectColor = value; } }
     public class Outline : Shadow { }
 
-    [Serializable]
-    public struct ColorBlock { public Color normalColor, highlightedColor, pressedColor, selectedColor, disabledColor; public float colorMultiplier, fadeDuration; public static ColorBlock defaultColorBlock => new ColorBlock { normalColor = Color.white, colorMultiplier = 1 }; }
-    [Serializable]
-    public class SpriteState { public Sprite highlightedSprite, pressedSprite, selectedSprite, disabledSprite; }
-
     [RequireComponent(typeof(RectTransform))]
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
     {
         public enum Transition { None, ColorTint, SpriteSwap, Animation }
         [SerializeField] bool m_Interactable = true;
@@ -214,15 +167,10 @@ namespace UnityEngine.UI
         [SerializeField] Graphic m_TargetGraphic;
         public bool interactable { get => m_Interactable; set => m_Interactable = value; }
         public Transition transition { get => m_Transition; set => m_Transition = value; }
-        public Graphic targetGraphic { get => m_TargetGraphic; set => m_TargetGraphic = value; }
         public Image image { get => m_TargetGraphic as Image; set => m_TargetGraphic = value; }
-        public ColorBlock colors { get; set; } = ColorBlock.defaultColorBlock;
-        public SpriteState spriteState { get; set; } = new SpriteState();
         public virtual bool IsInteractable() => m_Interactable;
         public virtual void OnPointerDown(PointerEventData eventData) { }
         public virtual void OnPointerUp(PointerEventData eventData) { }
-        public virtual void OnPointerEnter(PointerEventData eventData) { }
-        public virtual void OnPointerExit(PointerEventData eventData) { }
         public virtual void Select() { }
     }
 
@@ -237,21 +185,18 @@ namespace UnityEngine.UI
         }
     }
 
-    public class ToggleGroup : UIBehaviour { public bool allowSwitchOff { get; set; } }
     public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;
         [SerializeField] ToggleEvent m_OnValueChanged = new ToggleEvent();
         public Graphic graphic;
-        public ToggleGroup group { get; set; }
         public ToggleEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public bool isOn
         {
             get => m_IsOn;
             set { if (m_IsOn == value) return; m_IsOn = value; m_OnValueChanged.Invoke(value); }
         }
-        public void SetIsOnWithoutNotify(bool value) => m_IsOn = value;
         public virtual void OnPointerClick(PointerEventData eventData) { if (IsActive() && IsInteractable()) isOn = !isOn; }
     }
 
@@ -261,18 +206,13 @@ namespace UnityEngine.UI
         [SerializeField] float m_Value;
         [SerializeField] float m_MinValue;
         [SerializeField] float m_MaxValue = 1;
-        [SerializeField] bool m_WholeNumbers;
         [SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
         public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public float minValue { get => m_MinValue; set => m_MinValue = value; }
-        public float maxValue { get => m_MaxValue; set => m_MaxValue = value; }
-        public bool wholeNumbers { get => m_WholeNumbers; set => m_WholeNumbers = value; }
         public float value
         {
             get => m_Value;
-            set { var v = Mathf.Clamp(value, m_MinValue, m_MaxValue); if (m_WholeNumbers) v = Mathf.Round(v); if (v == m_Value) return; m_Value = v; m_OnValueChanged.Invoke(v); }
+            set { var v = Mathf.Clamp(value, m_MinValue, m_MaxValue); if (v == m_Value) return; m_Value = v; m_OnValueChanged.Invoke(v); }
         }
-        public float normalizedValue { get => m_MaxValue == m_MinValue ? 0 : (m_Value - m_MinValue) / (m_MaxValue - m_MinValue); set => this.value = m_MinValue + value * (m_MaxValue - m_MinValue); }
     }
 
     public class Scrollbar : Selectable
@@ -284,7 +224,6 @@ namespace UnityEngine.UI
         public ScrollEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
         public float value { get => m_Value; set { var v = Mathf.Clamp01(value); if (v == m_Value) return; m_Value = v; m_OnValueChanged.Invoke(v); } }
         public float size { get => m_Size; set => m_Size = Mathf.Clamp01(value); }
-        public int numberOfSteps { get; set; }
     }
 
     public class InputField : Selectable
@@ -293,17 +232,9 @@ namespace UnityEngine.UI
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [SerializeField] string m_Text = "";
-        [SerializeField] Text m_TextComponent;
-        [SerializeField] Graphic m_Placeholder;
         [SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         [SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
         public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-        public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
-        public Text textComponent { get => m_TextComponent; set => m_TextComponent = value; }
-        public Graphic placeholder { get => m_Placeholder; set => m_Placeholder = value; }
-        public ContentType contentType { get; set; }
-        public int characterLimit { get; set; }
-        public bool isFocused => false;
         public string text
         {
             get => m_Text;
@@ -312,53 +243,32 @@ namespace UnityEngine.UI
                 value ??= "";
                 if (m_Text == value) return;
                 m_Text = value;
-                if (m_TextComponent != null) m_TextComponent.text = value;
                 m_OnValueChanged.Invoke(value);
             }
         }
         /// <summary>What a player's typing does: sets the text, then ends the edit.</summary>
         public void Type(string value) { text = value; m_OnEndEdit.Invoke(m_Text); }
-        public void ActivateInputField() { }
-        public void DeactivateInputField() { }
     }
 
     public class ScrollRect : UIBehaviour
     {
-        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
         [SerializeField] RectTransform m_Content;
         [SerializeField] RectTransform m_Viewport;
         public RectTransform content { get => m_Content; set => m_Content = value; }
         public RectTransform viewport { get => m_Viewport; set => m_Viewport = value; }
-        public bool horizontal { get; set; }
-        public bool vertical { get; set; } = true;
-        public float verticalNormalizedPosition { get; set; } = 1;
-        public float horizontalNormalizedPosition { get; set; }
-        public Vector2 normalizedPosition { get; set; }
-        public ScrollRectEvent onValueChanged { get; set; } = new ScrollRectEvent();
-        public void StopMovement() { }
+        [Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
+        public ScrollRectEvent onValueChanged { get; } = new ScrollRectEvent();
     }
 
     public class RectOffset { public int left, right, top, bottom; public RectOffset() { } public RectOffset(int l, int r, int t, int b) { left = l; right = r; top = t; bottom = b; } }
-    public abstract class LayoutGroup : UIBehaviour { public RectOffset padding { get; set; } = new RectOffset(); public TextAnchor childAlignment { get; set; } }
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup { public float spacing { get; set; } }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize { get; set; } public Vector2 spacing { get; set; } public int constraintCount { get; set; } }
-    public class ContentSizeFitter : UIBehaviour { }
-    public class LayoutElement : UIBehaviour { public float preferredWidth { get; set; } public float preferredHeight { get; set; } }
     public class Mask : UIBehaviour { public bool showMaskGraphic { get; set; } = true; }
-    public class RectMask2D : UIBehaviour { }
-    public static class LayoutRebuilder { public static void ForceRebuildLayoutImmediate(RectTransform rect) { } public static void MarkLayoutForRebuild(RectTransform rect) { } }
+
+    public static class LayoutRebuilder { public static void ForceRebuildLayoutImmediate(RectTransform rect) { } }
 
     public class CanvasScaler : UIBehaviour
     {
         public enum ScaleMode { ConstantPixelSize, ScaleWithScreenSize, ConstantPhysicalSize }
         public enum ScreenMatchMode { MatchWidthOrHeight, Expand, Shrink }
-        public ScaleMode uiScaleMode { get; set; } = ScaleMode.ScaleWithScreenSize;
-        public ScreenMatchMode screenMatchMode { get; set; }
         public Vector2 referenceResolution { get; set; } = new Vector2(800, 600);
-        public float matchWidthOrHeight { get; set; }
-        public float scaleFactor { get; set; } = 1;
     }
-    public class GraphicRaycaster : UIBehaviour { }
 }
