@@ -248,7 +248,7 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.deltaTime = Time.FrameTime;
-            Time.time += Time.FrameTime;
+            Time.time = (float)(Time.frameCount / 30.0);
             Action[] posted;
             lock (nextFrame) { posted = nextFrame.ToArray(); nextFrame.Clear(); }
             foreach (var a in posted) Safe(a);
