@@ -56,8 +56,6 @@ namespace UnityEngine.Networking
         public bool isDone { get; private set; }
         public bool isNetworkError { get; private set; }
         public bool isHttpError => responseCode >= 400;
-        public Result result => isNetworkError ? Result.ConnectionError : isHttpError ? Result.ProtocolError : isDone ? Result.Success : Result.InProgress;
-        public enum Result { InProgress, Success, ConnectionError, ProtocolError, DataProcessingError }
 
         public UnityWebRequest() { }
         public UnityWebRequest(string url) { this.url = url; }
@@ -104,7 +102,6 @@ namespace UnityEngine.Networking
             return new UnityWebRequestAsyncOperation { webRequest = this };
         }
 
-        public void Abort() { }
         public void Dispose() { }
     }
 }
