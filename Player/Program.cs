@@ -42,6 +42,7 @@ public static class Program
         var red = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("RedManager"), tp.transform);
         red.name = "RedManager";
 
+        Singleton<SDKMananger>.instance.Init();
         new GameObject("TPSDK").AddComponent<TPSDK>().autoLogin = true;
 
         var game = new GameObject("Game");

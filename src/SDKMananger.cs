@@ -309,16 +309,19 @@ public class SDKMananger : Singleton<SDKMananger>
         SdkMgr.MixtureView.ShowMixtureView(adName, yPointPercent,0,  delegate (string adId)
         {
             Debug.Log("展示成功");
+            didShow?.Invoke(adId);
 
         },
           delegate (string adId)
           {
               Debug.Log("展示失败");
+              didFail?.Invoke(adId);
 
           },
           delegate (string adId)
           {
               Debug.Log("⼴告关闭");
+              didHide?.Invoke(adId);
 
           }, null);
     }

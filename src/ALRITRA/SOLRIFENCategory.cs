@@ -159,6 +159,10 @@ namespace ALRITRA
                     if (!hasFailed)
                     {
                         didHide(backAdId);
+                        if (didReward != null)
+                        {
+                            DailyTaskManager.GetInstance().CompleteStep(TaskType.WatchRewardedVideo);
+                        }
                         if (!string.IsNullOrEmpty(eventName))
                         {
                             var dictad = new Dictionary<string, string>();

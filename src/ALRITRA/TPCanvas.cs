@@ -10,6 +10,7 @@ namespace ALRITRA
         void Awake()
         {
             base.Awake();
+            TPGlobalData.GameHeight = GetComponent<UnityEngine.UI.CanvasScaler>().referenceResolution.y;
             DontDestroyOnLoad(this.gameObject);
         }
         

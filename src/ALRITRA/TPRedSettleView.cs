@@ -47,9 +47,7 @@ namespace ALRITRA
 				Singleton<SDKMananger>.instance.Track("领取成功-提现-点击");
 			}
 
-			// This branch follows only the doubled flag, while the caption also depends on isNew,
-			// so a new-user award can run the double flow under the "立即提现" caption.
-			if (lifeDelegate.GetGameData().doubled)
+			if (lifeDelegate.GetGameData().doubled && !lifeDelegate.GetAward().isNew)
 			{
 				Debug.Log("...触发双倍...");
 				lifeDelegate.OnDoubleClicked();

@@ -30,6 +30,8 @@ namespace ALRITRA
 
         private void Start()
         {
+            TPGlobalData.CurOnlineTime = PlayerPrefs.GetInt("当前玩家在线时长");
+            TPGlobalData.CurAdsNum = PlayerPrefs.GetInt("当前玩家观看广告次数");
             if (autoLogin)
             {
                 Init(null);
@@ -321,6 +323,7 @@ namespace ALRITRA
 
         private void EachSeconds()
         {
+            TPGlobalData.CurOnlineTime += 5;
             if (TimeUtil.IsNextDay())
             {
                 EventDispatcher.TriggerEvent(1007);

@@ -309,7 +309,7 @@ namespace ALRITRA
                             }
                         });
                 },
-                null, null, true, "");
+                (String adId) => { }, null, true, "");
         }
 
         void OnBindClick(GameObject obj)

@@ -64,7 +64,7 @@ namespace GameServer
         public List<WithdrawOption> withdrawOptions = new List<WithdrawOption>
         {
             new WithdrawOption { id = "wx-0.3", paymentType = "Wechat", amount = 0.3, newcomer = true, maxTimes = 1 },
-            new WithdrawOption { id = "wx-1", paymentType = "Wechat", amount = 1 },
+            new WithdrawOption { id = "wx-1", paymentType = "Wechat", amount = 1, duration = 1800 },
             new WithdrawOption { id = "wx-5", paymentType = "Wechat", amount = 5, adTimes = 10 },
             new WithdrawOption { id = "wx-20", paymentType = "Wechat", amount = 20, needSignDay = 7, duration = 1800 },
             new WithdrawOption { id = "zfb-1", paymentType = "Zhifubao", amount = 1 },

@@ -135,7 +135,7 @@ namespace Game.Tests
         public void NewPlayerEnvelopeGivesItsAwardOnceAndIsNotOfferedAgain()
         {
             var output = PlayerRun.Run(PlayerRun.NewSave(), "wait 3", "call TPNewRewardView.Show", "wait 0.5", "show TPNewRewardView(Clone)",
-                "click TPNewRewardView(Clone)/openBtn", "wait 1", "show TPCanvas", "wait 3", "click TPRedSettleView(Clone)/closeBtn", "wait 1",
+                "click TPNewRewardView(Clone)/openBtn", "wait 1", "show TPCanvas", "click TPRedSettleView(Clone)/confirmBtn", "wait 1",
                 "call TPNewRewardView.Show", "wait 1", "show TPCanvas");
             var view = PlayerRun.Shown(output, 0);
             Assert.Contains("titleText [\"恭喜获得新人专享红包\"]", view);
@@ -143,12 +143,15 @@ namespace Game.Tests
             var settle = PlayerRun.Shown(output, 1);
             Assert.Contains("awardText [\"0.30元\"]", settle);
             Assert.Contains("balanceText [\"当前余额：0.30元\"]", settle);
+            Assert.Contains("confirmText [\"立即提现\"]", settle);
             Assert.Contains("trackEvent register_reward_success", output);
+            Assert.DoesNotContain("adId:", After(output, "click TPRedSettleView(Clone)/confirmBtn"));
             var again = After(output, "call TPNewRewardView.Show", 1);
             Assert.DoesNotContain("register_dialog_show", again);
             var canvas = PlayerRun.Shown(output, 2);
             Assert.DoesNotContain("TPNewRewardView", canvas);
             Assert.DoesNotContain("TPRedSettleView", canvas);
+            Assert.Contains("accountText [\"￥0.30\"]", canvas);
         }
 
         #endregion
@@ -158,8 +161,8 @@ namespace Game.Tests
         [Fact]
         public void RedManagerOffersTheFirstEnvelopeAtOnceThenWaitsItsIntervalAndWithdrawsToAlipay()
         {
-            var output = PlayerRun.Run(PlayerRun.NewSave(), "wait 3", "show RedManager", "call RedManager.Init", "wait 1", "show RedManager",
-                "click waitPanel/waitOpenBtn", "wait 1", "show RedManager", "click openPanel/openCloseBtn", "wait 1",
+            var output = PlayerRun.Run(PlayerRun.NewSave(), "wait 6", "click btnWeChatLogIn", "wait 3", "show RedManager", "call RedManager.Init", "wait 1", "show RedManager",
+                "click waitPanel/waitOpenBtn", "wait 1", "show RedManager", "show btnCash", "click openPanel/openCloseBtn", "wait 1",
                 "call RedManager.Triggered", "wait 60", "show RedManager", "call RedManager.Triggered", "wait 1", "show RedManager",
                 "click smallRedBtn", "wait 1", "click accountWithdrawBtn", "wait 1", "show TPZfbWithdrawView(Clone)");
             Assert.DoesNotContain("redDialog", PlayerRun.Shown(output, 0));
@@ -173,13 +176,14 @@ namespace Game.Tests
             Assert.Contains($"accountText [\"{award}元\"]", opened);
             Assert.Contains($"smallAccountText [\"{award}元\"]", opened);
             Assert.Contains("bottomTip [\"红包金额可提现到支付宝\"]", opened);
+            Assert.Contains($"balanceText [\"{award}元\"]", PlayerRun.Shown(output, 3));
             Assert.Contains("时间未到，不能触发红包", After(output, "call RedManager.Triggered", 0));
-            Assert.DoesNotContain("redDialog", PlayerRun.Shown(output, 3));
-            var next = PlayerRun.Shown(output, 4);
+            Assert.DoesNotContain("redDialog", PlayerRun.Shown(output, 4));
+            var next = PlayerRun.Shown(output, 5);
             Assert.Contains("waitPanel", next);
             Assert.Contains("nameText [\"猫咪旅行记\"]", next);
             Assert.Matches("awardText \\[\"0\\.\\d\\d元\"\\]", next);
-            Assert.Contains("aliAccountInput", PlayerRun.Shown(output, 5));
+            Assert.Contains("aliAccountInput", PlayerRun.Shown(output, 6));
         }
 
         #endregion
@@ -187,9 +191,9 @@ namespace Game.Tests
         #region switches, sign, ads, login (S12 to S15)
 
         [Fact]
-        public void InitBeforeLoginFetchesSignInfoAndSwitchesOnLoginAndOpensAds()
+        public void TheStartsInitFetchesSignInfoAndSwitchesOnLoginAndOpensAds()
         {
-            var output = PlayerRun.Run(PlayerRun.NewSave(), "call SDKMananger.Init", "wait 3", "call SDKMananger.ShowMixtureAd block_refresh", "wait 1");
+            var output = PlayerRun.Run(PlayerRun.NewSave(), "wait 3", "call SDKMananger.ShowMixtureAd block_refresh", "wait 1");
             var login = After(output, "wait 3");
             Assert.Contains("GameBubble__Sign", login);
             foreach (var code in new[] { "Bubble_Reward_Control", "Eliminate_Score_Control", "Block_Form_Control", "Manual_Setting" })
@@ -217,7 +221,7 @@ namespace Game.Tests
         {
             var output = PlayerRun.Run(PlayerRun.NewSave(), "wait 3", "call SDKMananger.ShowMixtureAd block_hammer",
                 "call SDKMananger.ShowMixtureAd block_hammer", "wait 1", "call SDKMananger.ShowMixtureAd other", "wait 1",
-                "call SDKMananger.ShowMixtureView feed 1 0.5", "wait 1", "call SDKMananger.DismissMixtureView feed", "wait 1");
+                "call SDKMananger.ShowMixtureView feed 1 0.5 shown failed hidden", "wait 1", "call SDKMananger.DismissMixtureView feed", "wait 1");
             var hammer = After(output, "call SDKMananger.ShowMixtureAd block_hammer", 0) + After(output, "call SDKMananger.ShowMixtureAd block_hammer", 1)
                 + After(output, "wait 1", 0);
             Assert.Equal(1, Count(hammer, "adId:block_hammer"));
@@ -228,8 +232,8 @@ namespace Game.Tests
             Assert.Contains("展示成功:other", other);
             Assert.DoesNotContain("Tool_Video", other);
             Assert.Contains("MixtureView feed shown at 0.5", output);
-            Assert.Contains("展示成功", After(output, "wait 1", 2));
-            Assert.Contains("⼴告关闭", After(output, "call SDKMananger.DismissMixtureView feed"));
+            Assert.Contains("callback shown(feed)", After(output, "wait 1", 2));
+            Assert.Contains("callback hidden(feed)", After(output, "call SDKMananger.DismissMixtureView feed"));
         }
 
         [Fact]

@@ -78,6 +78,8 @@ namespace Game.Tests
             var doubleTask = Row(canvas, "翻倍领取1次奖励");
             Assert.Contains("progressTip [\"1/1\"]", doubleTask);
             Assert.Contains("redPoint", doubleTask);
+            Assert.Contains("progressTip [\"1/3\"]", Row(canvas, "观看3次视频"));
+            Assert.Contains("MixtureView 信息流-每日任务-双倍 shown at 720 height 1200", output);
             Assert.Contains("balanceText [\"0.40元\"]", PlayerRun.Shown(output, 3));
         }
 
@@ -102,25 +104,29 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WeChatWithdrawDeductsACoveredAmountAndRefusesOneTheBalanceLacks()
+        public void WeChatWithdrawDeductsACoveredAmountWaitsTheOnlineTimeAndRefusesOneTheBalanceLacks()
         {
-            var save = BoundPlayer(a => a.coins = 4000);
-            var output = PlayerRun.Run(save, "wait 6", "click btnCash", "wait 1", "click TPWithdrawEntranceView(Clone)/withdrawBtn", "wait 1",
-                "show TPWxWithdrawView(Clone)", "click TPWxWithdrawView(Clone)/withdrawBtn", "wait 2", "show TPWxWithdrawView(Clone)",
-                "click TPWxWithdrawView(Clone)/confirmPanel/confirmBtn", "click TPWxWithdrawView(Clone)/withdrawBtn",
-                "show TPToastView(Clone)", "show btnCash");
+            var save = BoundPlayer(a => a.coins = 14000);
+            var withdraw = new[] { "click TPWxWithdrawView(Clone)/withdrawBtn", "wait 2", "show TPWxWithdrawView(Clone)",
+                "click TPWxWithdrawView(Clone)/confirmPanel/confirmBtn" };
+            var output = PlayerRun.Run(save, Cmds("wait 6", "click btnCash", "wait 1", "click TPWithdrawEntranceView(Clone)/withdrawBtn", "wait 1",
+                "show TPWxWithdrawView(Clone)", withdraw, "click TPWxWithdrawView(Clone)/withdrawBtn", "show TPToastView(Clone)", "wait 1800",
+                withdraw, "click TPWxWithdrawView(Clone)/withdrawBtn", "show TPToastView(Clone)", "show btnCash"));
             var before = PlayerRun.Shown(output, 0);
-            Assert.Contains("accountText [\"0.40\"]", before);
+            Assert.Contains("accountText [\"1.40\"]", before);
             Assert.Contains("accountText [\"0.3元\"]", before);
             Assert.Contains("newComerImage", before);
             var after = PlayerRun.Shown(output, 1);
             Assert.Contains("confirmPanel", after);
-            Assert.Contains("accountText [\"0.10\"]", after);
+            Assert.Contains("accountText [\"1.10\"]", after);
             Assert.DoesNotContain("0.3元", after);
             Assert.Contains("accountText [\"1元\"]", after);
+            Assert.Contains("您还需要在线1785秒才可以提现哦!", PlayerRun.Shown(output, 2));
+            Assert.Contains("accountText [\"0.10\"]", PlayerRun.Shown(output, 3));
+            Assert.DoesNotContain("NullReferenceException", output);
             Assert.Contains("trackEvent withdraw_click {\"result\":\"0\"}", output);
-            Assert.Contains("当前余额不足", PlayerRun.Shown(output, 2));
-            Assert.Contains("balanceText [\"0.10元\"]", PlayerRun.Shown(output, 3));
+            Assert.Contains("当前余额不足", PlayerRun.Shown(output, 4));
+            Assert.Contains("balanceText [\"0.10元\"]", PlayerRun.Shown(output, 5));
         }
 
         [Fact]
@@ -166,6 +172,19 @@ namespace Game.Tests
             Assert.Contains("TPCdRedButton OnHide : HomeRed", output);
             Assert.DoesNotContain("TPCdRed", PlayerRun.Shown(output, 4));
             Assert.Matches("cdText \\[\"00:00:5[0-9]\"\\]", PlayerRun.Shown(output, 5));
+        }
+
+        [Fact]
+        public void GeneralEnvelopeOpensAtOnceForTheDaysFirstClaimThenWaitsItsCountdown()
+        {
+            var show = new[] { "call TPCdRedManager.ShowRed TimeRed", "wait 1", "show TPCanvas" };
+            var output = PlayerRun.Run(PlayerRun.NewSave(), Cmds(Login, show, "click TPCdRedView(Clone)/openBtn", "wait 3",
+                "show TPRedSettleView(Clone)", "wait 3", "click TPRedSettleView(Clone)/closeBtn", "wait 2", show, "wait 120", show));
+            Assert.Contains("titleText [\"定时红包\"]", PlayerRun.Shown(output, 0));
+            Assert.Contains("SOLRIFEN 激励-定时红包  成功展示", output);
+            Assert.Matches("awardText \\[\"0\\.(0[3-9]|10)元\"\\]", PlayerRun.Shown(output, 1));
+            Assert.DoesNotContain("TPCdRedView", PlayerRun.Shown(output, 2));
+            Assert.Contains("今日剩余红包<color=#10E200FF>4</color>个", PlayerRun.Shown(output, 3));
         }
 
         [Fact]
