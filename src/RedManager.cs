@@ -144,7 +144,7 @@ public class RedManager : MonoBehaviour {
                 smallOpenPanel.SetActive(true);
                 smallWaitPanel.SetActive(false);
             }
-            smallAccountText.text = (TPGlobalData.userInfo.balanceInfos[0].amount / 10000).ToString("f2") + "元";
+            smallAccountText.text = TPGlobalData.moneyAmount.ToString("f2") + "元";
             accountPanelAccountText.text = smallAccountText.text;
             accountText.text = smallAccountText.text;
             awardText.text = TPGlobalData.gameRedEnvelope.award.amount.ToString("f2") + "元";
@@ -153,7 +153,7 @@ public class RedManager : MonoBehaviour {
     }
 
     public void UpdateAccount() {
-        smallAccountText.text = (TPGlobalData.userInfo.balanceInfos[0].amount / 10000).ToString("f2") + "元";
+        smallAccountText.text = TPGlobalData.moneyAmount.ToString("f2") + "元";
         accountPanelAccountText.text = smallAccountText.text;
     }
 
@@ -313,7 +313,6 @@ public class RedManager : MonoBehaviour {
             // Adds the award to the local balance, then zeroes it, before the server claim
             // returns; the shown balance does not wait for the server.
             TPGlobalData.coinAmount += TPGlobalData.gameRedEnvelope.award.amount * 10000;
-            TPGlobalData.userInfo.balanceInfos[0].amount = TPGlobalData.coinAmount;
             UpdateAccount();
             accountText.text = smallAccountText.text;
 
