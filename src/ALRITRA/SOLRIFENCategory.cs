@@ -38,13 +38,14 @@ namespace ALRITRA
         }
 
         /// <summary>
-        /// Returns with no callback when ads are off or this adId is already in flight. didShow,
-        /// didFail and didHide are invoked without null checks.
+        /// Reports a failure when ads are off, and returns with no callback when this adId is
+        /// already in flight. Every callback may be null.
         /// </summary>
         public static void ShowMixtureAdByClient(this MixtureAd mixtureAd, string adId, ADDelegate.DidShow didShow = null, ADDelegate.DidFail didFail = null, ADDelegate.DidReward didReward = null, ADDelegate.DidHide didHide = null, ADDelegate.DidClick didClick = null, bool showLoading = false, string eventName = "")
         {
             if (!TPGlobalData.isOpenAd)
             {
+                didFail?.Invoke(adId);
                 return;
             }
             if (adLoading.Contains(adId))
@@ -77,7 +78,7 @@ namespace ALRITRA
                 TPLoadingView.Show(() =>
                 {                    
                     CancelMixtureAdByClient(SdkMgr.MixtureAd, adId);
-                    didFail(adId);
+                    didFail?.Invoke(adId);
                     cancel = true;
                 });
             }
@@ -106,7 +107,7 @@ namespace ALRITRA
                 {
                     SolrifenLog(backAdId + "  ++++++++++  " +adLoading.Count);
                 }
-                didShow(backAdId);
+                didShow?.Invoke(backAdId);
             }, (backAdId) =>
             {
                 SolrifenLog(backAdId + "  成功失败");
@@ -121,7 +122,7 @@ namespace ALRITRA
                 }
                 if (!cancel)
                 {
-                    didFail(backAdId);
+                    didFail?.Invoke(backAdId);
                 }
                 
                 // Analytics result codes: 0 means failed, 1 means closed after a full show, 2
@@ -140,9 +141,8 @@ namespace ALRITRA
                 }
             }, (backAdId) =>
             {
-                // Counts one watched ad on every close when a reward callback was supplied, even
-                // if the ad never showed.
-                if (didReward != null)
+                // Counts one watched ad on a close after a show when a reward callback was supplied.
+                if (didReward != null && hasShowVideo)
                 {
                     TPGlobalData.CurAdsNum ++;
                     Debug.Log("累计广告次数");
@@ -158,7 +158,7 @@ namespace ALRITRA
                 {
                     if (!hasFailed)
                     {
-                        didHide(backAdId);
+                        didHide?.Invoke(backAdId);
                         if (didReward != null)
                         {
                             DailyTaskManager.GetInstance().CompleteStep(TaskType.WatchRewardedVideo);
@@ -174,7 +174,7 @@ namespace ALRITRA
                 }
                 else
                 {
-                    didFail(backAdId);
+                    didFail?.Invoke(backAdId);
 
                     if (!string.IsNullOrEmpty(eventName))
                     {

@@ -247,4 +247,25 @@ namespace Game.Tests
 
         #endregion
     }
+
+    [CollectionDefinition("server switches", DisableParallelization = true)]
+    public class ServerSwitches { }
+
+    /// <summary>Runs alone: it turns the server's "ad" switch off for every player (S12).</summary>
+    [Collection("server switches")]
+    public class AdSwitchTests
+    {
+        [Fact]
+        public void WithTheAdSwitchOffAnAdReportsItsFailure()
+        {
+            var switches = PlayerRun.Server.State.strategies["function-switch"];
+            string output;
+            lock (PlayerRun.Server.Gate) switches["ad"] = "0";
+            try { output = PlayerRun.Run(PlayerRun.NewSave(), "wait 3", "call SDKMananger.ShowMixtureAd block_hammer", "wait 1"); }
+            finally { lock (PlayerRun.Server.Gate) switches["ad"] = "1"; }
+            Assert.Contains("isOpenAd----------------------False", output);
+            Assert.DoesNotContain("adId:block_hammer", output);
+            Assert.Contains("trackEvent Hammer_Tool_Video_Failed", output);
+        }
+    }
 }

@@ -25,8 +25,8 @@ namespace Solrifen.Native
         //聚合广告回调
         public ADDelegate.DidLoaded mixtureDidLoadedDelegate;
         /// <summary>
-        /// Load delegates are added with += in PreloadMixtureAd, so each preload call adds another
-        /// handler and they all fire on every load result.
+        /// Load delegates are replaced with = in PreloadMixtureAd, so only the most recent preload's
+        /// handlers receive load results.
         /// </summary>
         public ADDelegate.DidLoadFail mixtureDidLoadFailDelegate;
         public ADDelegate.DidFail mixtureDidFailDelegate;

@@ -7,8 +7,7 @@ namespace Solrifen.Unity
     public class MixtureAd : MonoBehaviour
     {
         /// <summary>
-        /// Preloads with no listeners, which adds null to the multicast delegates and so leaves
-        /// them unchanged.
+        /// Preloads with no listeners, which clears the load delegates.
         /// </summary>
         public void PreloadMixtureAd(string adId)
         {
@@ -18,10 +17,8 @@ namespace Solrifen.Unity
         public void PreloadMixtureAd(string adId, ADDelegate.DidLoaded didLoaded = null,
             ADDelegate.DidLoadFail didLoadFail = null)
         {
-            // Because of +=, calling this twice with the same handler makes it run twice per load
-            // event.
-            ImpController.Instance.mixtureDidLoadedDelegate += didLoaded;
-            ImpController.Instance.mixtureDidLoadFailDelegate += didLoadFail;
+            ImpController.Instance.mixtureDidLoadedDelegate = didLoaded;
+            ImpController.Instance.mixtureDidLoadFailDelegate = didLoadFail;
             if (Application.platform == RuntimePlatform.Android)
             {
                 if (ImpController.Instance.AndroidAdUtils != null)
@@ -52,10 +49,12 @@ namespace Solrifen.Unity
             ADDelegate.DidReward didReward = null, ADDelegate.DidHide didHide = null,
             ADDelegate.DidClick didClick = null)
         {
-            // When ads are turned off this returns before touching the delegates and never invokes
-            // a callback, so callers waiting on didHide or didFail are left without a result.
+            // When ads are turned off this reports a failure and returns before touching the delegates.
             if (TPGlobalData.isOpenAd == false)
+            {
+                didFail?.Invoke(adId);
                 return;
+            }
             ImpController.Instance.mixtureDidShowDelegate = didShow;
             ImpController.Instance.mixtureDidFailDelegate = didFail;
             ImpController.Instance.mixturDidRewardDelegate = didReward;
