@@ -182,12 +182,12 @@ public class RedManager : MonoBehaviour {
                 nameText.gameObject.SetActive(!TPGlobalData.gameRedEnvelope.isNew);
                 nameText.gameObject.SetActive(!TPGlobalData.gameRedEnvelope.isNew);
                 bottomTips[0].gameObject.SetActive(!TPGlobalData.gameRedEnvelope.isNew);
+                waitCloseBtn.gameObject.SetActive(!TPGlobalData.gameRedEnvelope.isNew);
 
                 if (TPGlobalData.gameRedEnvelope.isNew)
                 {
                     // On a new-player envelope the close button stays hidden for 3 seconds, so the
                     // player sees the offer before dismissing it.
-                    waitCloseBtn.gameObject.SetActive(false);
                     StartCoroutine(Delay(3, () => {
                         waitCloseBtn.gameObject.SetActive(true);
                     }));

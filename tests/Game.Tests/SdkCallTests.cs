@@ -182,6 +182,7 @@ namespace Game.Tests
             var next = PlayerRun.Shown(output, 5);
             Assert.Contains("waitPanel", next);
             Assert.Contains("nameText [\"猫咪旅行记\"]", next);
+            Assert.Contains("waitCloseBtn", next);
             Assert.Matches("awardText \\[\"0\\.\\d\\d元\"\\]", next);
             Assert.Contains("aliAccountInput", PlayerRun.Shown(output, 6));
         }
