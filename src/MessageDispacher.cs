@@ -78,6 +78,7 @@ public class MessageDispacher
         List<DelMessageHandle> _handler_list = null;
         if (msgDict.TryGetValue(notifyId, out _handler_list))
         {
+            _handler_list = new List<DelMessageHandle>(_handler_list);
             for (int i = 0; i < _handler_list.Count; i++)
             {
                 _handler_list[i]?.Invoke(notify);
