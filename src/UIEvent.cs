@@ -34,7 +34,7 @@ public class UIEvent : Selectable, IPointerClickHandler
 
     public void SetDisable(bool isDisable)
     {
-        this.interactable = isDisable;
+        this.interactable = !isDisable;
     }
 
     public void OnPointerClick(PointerEventData eventData)
