@@ -82,6 +82,7 @@ public class ImageLoader : MonoBehaviour
             //net/local
             completeAction(url, texDl.texture);
         }
+        request.Dispose();
     }
 
     private void TaskComplete(string url, Texture2D texture)
@@ -97,8 +98,8 @@ public class ImageLoader : MonoBehaviour
             if (texture != null)
             {
                 sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0, 0));
+                imageCache[url] = sprite;
             }
-            imageCache[url] = sprite;
 
             //保存到本地
             try {
