@@ -97,7 +97,7 @@ public class UIManager : Manager<UIManager>
         RectTransform rect = panel.GetComponent<RectTransform>();
         rect.SetParent(root);
         rect.SetAsLastSibling();
-        rect.localPosition = Vector3.one;
+        rect.localPosition = Vector3.zero;
         rect.localEulerAngles = Vector3.zero;
         rect.localScale = Vector3.one;
         rect.offsetMin = new Vector2(0, 0);
