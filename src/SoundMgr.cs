@@ -67,8 +67,8 @@ public class SoundMgr
     /// </summary>
     public void StopEffectSound(AudioClip clip)
     {
-        // Stops only the first source found with this clip.
-        AudioSource source = AudioSourceList.Find(p => { return p.clip == clip; });
+        // Stops only the first playing source found with this clip.
+        AudioSource source = AudioSourceList.Find(p => { return p.clip == clip && p.isPlaying; });
         if (source != null)
         {
             source.Stop();
