@@ -58,7 +58,7 @@ namespace ALRITRA
             if (TPGlobalData.userInfo?.thirdPartType == 1)
             {
                 Debug.Log("绑定");
-                WebImageManager.Instance.LoadImage(TPGlobalData.userInfo.avatar, (sprite) => { avatarImage.sprite = sprite; });
+                WebImageManager.Instance.LoadImage(TPGlobalData.userInfo.avatar, (sprite) => { if (avatarImage != null) avatarImage.sprite = sprite; });
             }
             else
             {
@@ -97,9 +97,9 @@ namespace ALRITRA
 
         void ShowTipsAnimation()
         {
-            // Only the first WeChat option decides whether the tip shows. An empty but non-null
-            // list throws here.
-            if (TPGlobalData.wxWithdrawDatas != null)
+            // Only the first WeChat option decides whether the tip shows; an empty list leaves it
+            // as it is.
+            if (TPGlobalData.wxWithdrawDatas != null && TPGlobalData.wxWithdrawDatas.Count > 0)
             {
                 if (TPGlobalData.wxWithdrawDatas[0].fewFlag == 0)
                 {
@@ -107,10 +107,10 @@ namespace ALRITRA
                     return;
                 }
                 tipsTrans.gameObject.SetActive(true);
-                tipsTrans.localPosition=tipsTrans.localPosition;
-                // Bobs 10 units down and back every 0.5 s forever. A second call adds another
-                // infinite tween on the same transform, because the tween started here is never
-                // killed.
+                // A second call kills the previous tween and starts again from the position
+                // saved in Start, then bobs 10 units down and back every 0.5 s forever.
+                tipsTrans.DOKill();
+                tipsTrans.localPosition=tipsTransPos;
                 tipsTrans.DOLocalMoveY(tipsTrans.localPosition.y - 10,0.5f).SetLoops(-1,LoopType.Yoyo);
             }
         }
@@ -239,16 +239,15 @@ namespace ALRITRA
         void OnBackClick(GameObject obj)
         {
             // Counts back presses across sessions. Random.Range(2,4) returns 2 or 3, so after two
-            // presses an interstitial may appear, and from the third press on one always does.
+            // presses an interstitial may appear, and after three one always does; showing it
+            // starts the count again.
             int times = PlayerPrefs.GetInt("Head_CumulativeTimes", 0);
             times += 1;
             PlayerPrefs.SetInt("Head_CumulativeTimes",times);
             int temp = UnityEngine.Random.Range(2,4);
             if (times >= temp)
             {
-                // This resets "CumulativeTimes", not "Head_CumulativeTimes", so the counter read
-                // above keeps growing.
-                PlayerPrefs.SetInt("CumulativeTimes",0);
+                PlayerPrefs.SetInt("Head_CumulativeTimes",0);
                 ShowMixtureAdByClient();
             }
             EventTrackCategory.Track(SdkMgr.EventTracker, "头像-返回-点击", null);

@@ -90,7 +90,8 @@ namespace Game.Tests
         [Fact]
         public void BalanceButtonOpensTheEntranceWithShareCopyAndWithdraw()
         {
-            var save = BoundPlayer(a => a.coins = 12345);
+            Account account = null;
+            var save = BoundPlayer(a => { a.coins = 12345; account = a; });
             var output = PlayerRun.Run(save, "wait 6", "show btnCash", "click btnCash", "wait 1", "show TPWithdrawEntranceView(Clone)",
                 "click customerServiceBtn", "show TPToastView(Clone)", "click invitelBtn",
                 "click TPWithdrawEntranceView(Clone)/withdrawBtn", "wait 1", "show TPCanvas");
@@ -101,6 +102,19 @@ namespace Game.Tests
             Assert.Contains("成功复制客服QQ,欢迎联系～", PlayerRun.Shown(output, 2));
             Assert.Contains("NativeShare.Share text=\"我在猫咪旅行记里领到了现金红包，快来一起玩吧！\" target=com.tencent.mm", output);
             Assert.Contains("TPWxWithdrawView(Clone)", PlayerRun.Shown(output, 3));
+
+            // This account has used up every WeChat option: the list comes empty, the entrance still starts.
+            var wx = Server.State.withdrawOptions.Where(o => o.paymentType == "Wechat" && o.maxTimes == 0).ToList();
+            lock (Server.Gate)
+            {
+                wx.ForEach(o => o.maxTimes = int.MaxValue);
+                foreach (var o in Server.State.withdrawOptions) account.optionUses[o.id] = o.maxTimes;
+            }
+            try { output = PlayerRun.Run(save, "wait 6", "click btnCash", "wait 1", "click TPWithdrawEntranceView(Clone)/withdrawBtn", "show TPToastView(Clone)"); }
+            finally { lock (Server.Gate) wx.ForEach(o => o.maxTimes = 0); }
+            Assert.DoesNotContain("ArgumentOutOfRangeException", output);
+            Assert.Contains("MixtureView 信息流-提现 shown", output);
+            Assert.Contains("网络开小差，请稍后重试～", PlayerRun.Shown(output));
         }
 
         [Fact]
