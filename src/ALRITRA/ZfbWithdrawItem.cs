@@ -18,6 +18,8 @@ namespace ALRITRA
 
         public float amount;
 
+        Material ownMaterial;
+
         public void SetAmount(float amount)
         {
             this.amount = amount;
@@ -36,6 +38,8 @@ namespace ALRITRA
         {
             int temp = (gray ? 1 : 0);
             //灰度系数（0--1）
+            // Each item grays its own copy; the material from the prefab is shared by all items.
+            if (ownMaterial == null) image.material = ownMaterial = Instantiate(image.material);
             image.material.SetFloat("_GrayScale", temp);
         }
     }
