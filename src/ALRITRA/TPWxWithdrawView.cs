@@ -86,7 +86,7 @@ namespace ALRITRA
         {
             if (TPGlobalData.userInfo?.thirdPartType == 1)
             {
-                WebImageManager.Instance.LoadImage(TPGlobalData.userInfo.avatar, (sprite) => { avatarImage.sprite = sprite; });
+                WebImageManager.Instance.LoadImage(TPGlobalData.userInfo.avatar, (sprite) => { if (avatarImage != null) avatarImage.sprite = sprite; });
 
                 nameText.text = TPGlobalData.userInfo.nickname;
                 infoView.active = true;
@@ -143,7 +143,9 @@ namespace ALRITRA
                     newTipsTrans.gameObject.SetActive(true);
                     newTipsTrans.SetAsLastSibling();
                     // The tip sits beside the first option, an eighth of the screen width to the
-                    // right and 20 units lower, then bobs 10 right and 10 down.
+                    // right and 20 units lower, then bobs 10 right and 10 down; the tween of an
+                    // earlier list is killed first.
+                    newTipsTrans.DOKill();
                     newTipsTrans.localPosition = new Vector3(currentItem.transform.localPosition.x + Screen.width / 8,
                         currentItem.transform.localPosition.y - 20);
                     newTipsTrans.DOLocalMove(new Vector3(newTipsTrans.localPosition.x + 10, newTipsTrans.localPosition.y - 10), 0.5f).SetLoops(-1, LoopType.Yoyo);
