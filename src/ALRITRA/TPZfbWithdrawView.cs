@@ -110,8 +110,8 @@ namespace ALRITRA
             // is never used.
             int amount = int.Parse(obj.name);
             currentItem = obj.GetComponent<ZfbWithdrawItem>();
-            // The balance check happens at selection time, so an unaffordable option can never be
-            // picked. The option is in yuan and coinAmount in ten-thousandths of a yuan.
+            // The balance is checked here and again at withdraw, as a withdrawal may have lowered
+            // it since. The option is in yuan and coinAmount in ten-thousandths of a yuan.
             if (currentItem.amount * 10000 > TPGlobalData.coinAmount)
             {
                 currentItem = null;
@@ -132,6 +132,12 @@ namespace ALRITRA
             if (currentItem == null)
             {
                 TPToastView.Show("请选择提现额度!", false, 2);
+                return;
+            }
+
+            if (currentItem.amount * 10000 > TPGlobalData.coinAmount)
+            {
+                TPToastView.Show("当前余额不足!", false, 2);
                 return;
             }
 
