@@ -62,7 +62,7 @@ namespace ALRITRA
 			{
 				if (!PlayerPrefs.HasKey(RANDOM_USER))
 				{
-					PlayerPrefs.SetString(RANDOM_USER,UnityEngine.Random.Range(0,999999).ToString()+"abcd");
+					PlayerPrefs.SetString(RANDOM_USER,Guid.NewGuid().ToString("N"));
 				}
 				
 				request.aid	= PlayerPrefs.GetString(RANDOM_USER);
