@@ -48,18 +48,14 @@ public class AESUtil
 	/// <param name="password">密码</param>
 	public static string Encrypt(string text, string password)
 	{
-		byte[] password_key = new byte[8];
-		byte[] vector = new byte[8];
+		byte[] password_key;
+		byte[] vector;
 
 
 		using (MD5 m = MD5.Create())
 		{
-			var password_key_t = m.ComputeHash(Encoding.UTF8.GetBytes(password));
-			for (int i = 0; i < 8; ++i)
-			{
-				password_key[i] = password_key_t[i];
-				vector[i] = password_key_t[i + 8];
-			}
+			password_key = m.ComputeHash(Encoding.UTF8.GetBytes(password));
+			vector = m.ComputeHash(password_key);
 		}
 
 

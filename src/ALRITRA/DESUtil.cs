@@ -30,7 +30,7 @@ public class DESUtil
         des.Padding = PaddingMode.PKCS7;
         byte[] inputByteArray = Encoding.UTF8.GetBytes(pToEncrypt);//把字符串放到byte数组中 
         des.Key = System.Text.Encoding.ASCII.GetBytes(sKey);//建立加密对象的密钥和偏移量 
-        des.GenerateIV();
+        des.IV = des.Key;
 
         MemoryStream mStream = new MemoryStream();//创建其支持存储区为内存的流 
         CryptoStream cStream = new CryptoStream(mStream, des.CreateEncryptor(), CryptoStreamMode.Write);//将数据流链接到加密转换的流 
