@@ -193,6 +193,9 @@ namespace Game.Tests
         [Fact]
         public void TheStartsInitFetchesSignInfoAndSwitchesOnLoginAndOpensAds()
         {
+            Assert.Equal("{\"a\":\"猫\"}", ALRITRA.DESUtil.Decrypt(ALRITRA.DESUtil.Encrypt("{\"a\":\"猫\"}", "k3y4d3s8"), "k3y4d3s8"));
+            Assert.NotEmpty(ALRITRA.AESUtil.Encrypt("text", "password"));
+            lock (PlayerRun.Server.Gate) PlayerRun.Server.State.experiments["outAppController"] = new() { new() { ["out_app"] = "1" } };
             var output = PlayerRun.Run(PlayerRun.NewSave(), "wait 3", "call SDKMananger.ShowMixtureAd block_refresh", "wait 1");
             var login = After(output, "wait 3");
             Assert.Contains("GameBubble__Sign", login);
@@ -202,6 +205,7 @@ namespace Game.Tests
             Assert.Contains("isOpenRewardCloseBtn----------------------False", login);
             Assert.Contains("------------PlanCode：A", login);
             Assert.Contains("outAppController......请求成功！", login);
+            Assert.Contains("startAB {\"items\":[{\"business_code\":\"outAppController\"", login);
             Assert.Contains("trackEvent Refresh_Tool_Video_Suc", output);
         }
 
