@@ -60,7 +60,7 @@ namespace ALRITRA
                     }
                     else
                     {
-                        dict.Add("reason", response.msg);
+                        dict.Add("reason", response?.msg);
                         EventTrackCategory.Track(SdkMgr.EventTracker, "addcoin_fail", dict);
                     }
 
