@@ -83,11 +83,11 @@ namespace ALRITRA
         {
             if (unscale)
             {
-                deltaTime += _detalTime;
+                deltaTime += _unscaleDeltaTime;
             }
             else
             {
-                deltaTime += _unscaleDeltaTime;
+                deltaTime += _detalTime;
             }
             // A negative repeat never stops; otherwise the action runs repeat times and the
             // following tick stops the timer.
