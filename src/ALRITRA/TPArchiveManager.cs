@@ -114,13 +114,9 @@ namespace ALRITRA
             PlayerPrefs.SetInt(gameCode + System.DateTime.Now.Month.ToString() + "_" + System.DateTime.Now.Day.ToString(), value);
         }
 
-        /// <summary>
-        /// Reads key presence, not its value, so setting false still makes this return true
-        /// afterwards.
-        /// </summary>
         public static bool HasTurntableReward
         {
-            get => PlayerPrefs.HasKey(ARCHIVE_TURNTABLE_HAS_REWARD);
+            get => PlayerPrefs.GetInt(ARCHIVE_TURNTABLE_HAS_REWARD, 0) == 1;
 
             set =>PlayerPrefs.SetInt(ARCHIVE_TURNTABLE_HAS_REWARD, value ? 1 : 0);
         }
