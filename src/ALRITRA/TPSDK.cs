@@ -105,9 +105,11 @@ namespace ALRITRA
                     if (autoLogin)
                     {
                         // A second failure while a retry timer exists destroys it and stops
-                        // retrying, and returns before the fail tracking and callback run.
+                        // retrying; the fail tracking and callback still run.
                         if (reviveTimer != null) {
                             reviveTimer.Destroy();
+                            EventTrackCategory.Track(Solrifen.Unity.SdkMgr.EventTracker, "login_guestlogin_fail");
+                            loginComplete?.Invoke(false, null);
                             return;
                         }
                         // Fires once after 10 seconds and retries only if some network is
