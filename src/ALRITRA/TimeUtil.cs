@@ -26,7 +26,6 @@ namespace ALRITRA
             // The incoming timestamp is in milliseconds; integer division keeps whole seconds.
             serverTimeStamp = Convert.ToInt64(timeStamp) / 1000;
             realtimeSinceStartup = Time.realtimeSinceStartup;
-            currentDay = GetRealDateTime().Day;
 
             //时区
             if (!string.IsNullOrEmpty(TPGlobalData.userInfo?.timezone))
@@ -42,6 +41,7 @@ namespace ALRITRA
                     timeZoneMinutes = -timeZoneMinutes;
                 }
             }
+            currentDay = GetRealDateTime().Day;
         }
 
         /// <summary>
