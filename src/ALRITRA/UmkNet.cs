@@ -67,7 +67,7 @@ namespace ALRITRA
 				
 				request.aid	= PlayerPrefs.GetString(RANDOM_USER);
 			}
-			request.timezone= "GMT"+DateTime.UtcNow.ToString("zzz");
+			request.timezone= "GMT"+DateTime.Now.ToString("zzz");
 			request.gaid	= string.Empty;
 			request.country = umkDelegate?.GetDeviceInfo().country;
 
