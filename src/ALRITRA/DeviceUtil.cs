@@ -9,11 +9,11 @@ public class DeviceUtil
 	{
 		if (Application.platform == RuntimePlatform.Android)
 		{
-			AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-			AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
-			AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
+			using AndroidJavaClass up = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+			using AndroidJavaObject currentActivity = up.GetStatic<AndroidJavaObject>("currentActivity");
+			using AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
 			var packgeName = currentActivity.Call<string>("getPackageName");
-			AndroidJavaObject packageInfo = packageManager.Call<AndroidJavaObject>("getPackageInfo", packgeName, 0);
+			using AndroidJavaObject packageInfo = packageManager.Call<AndroidJavaObject>("getPackageInfo", packgeName, 0);
 			return packageInfo.Get<int>("versionCode");
 		}
 		else
