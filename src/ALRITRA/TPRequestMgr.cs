@@ -111,7 +111,7 @@ namespace ALRITRA
                 var nativeResponse = Activator.CreateInstance<L>();
                 nativeResponse.code = -1;
                 nativeResponse.msg = NotReachable;
-                requestDelegate(false, nativeResponse);
+                requestDelegate?.Invoke(false, nativeResponse);
                 yield break;
             }
 
@@ -199,7 +199,7 @@ namespace ALRITRA
                 qualityReportDict.Add(REPORT_RESULT, "0");
                 qualityReportDict.Add(REPORT_MSG, nativeResponse.msg);
 
-                requestDelegate(false, nativeResponse);
+                requestDelegate?.Invoke(false, nativeResponse);
             }
             else
             {
@@ -208,8 +208,21 @@ namespace ALRITRA
                     JsonSerializerSettings setting = new JsonSerializerSettings
                         {NullValueHandling = NullValueHandling.Ignore};
                     var responseText = unityWeb.downloadHandler.text;
-                    responseText = _instance.Decrypt(responseText);
-                    var baseResponse = JsonConvert.DeserializeObject<L>(responseText, setting);
+                    L baseResponse = null;
+                    try
+                    {
+                        responseText = _instance.Decrypt(responseText);
+                        baseResponse = JsonConvert.DeserializeObject<L>(responseText, setting);
+                    }
+                    catch (Exception)
+                    {
+                    }
+                    if (baseResponse == null)
+                    {
+                        baseResponse = Activator.CreateInstance<L>();
+                        baseResponse.code = (int)unityWeb.responseCode;
+                        baseResponse.msg = responseText;
+                    }
                     if (baseResponse.code != 0)
                     {
                         Debug.Log("<color=red>TPSDK服务器报错=>:" + responseText + "</color>");
@@ -230,6 +243,7 @@ namespace ALRITRA
             }
 
             reportDelegate?.OnReportCreated(qualityReportDict);
+            unityWeb.Dispose();
         }
 
         UnityWebRequest SpawWebRequest(string url, string method)
