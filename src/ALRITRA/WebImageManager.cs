@@ -123,7 +123,7 @@ namespace ALRITRA
 
         IEnumerator DownloadImage(string url, Action<string, Texture2D> completeAction)
         {
-            WWW www = new WWW(url);
+            using WWW www = new WWW(url);
             yield return www;
             if (www.isDone && string.IsNullOrEmpty(www.error))
             {

@@ -7,7 +7,7 @@ using System.Text;
 namespace UnityEngine
 {
     /// <summary>Unity's old download class, over UnityWebRequest.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly Networking.UnityWebRequest request;
         public WWW(string url) { request = new Networking.UnityWebRequest(url, "GET", new Networking.DownloadHandlerTexture(), null); request.SendWebRequest(); }
@@ -17,6 +17,7 @@ namespace UnityEngine
         public string text => request.downloadHandler.text;
         public byte[] bytes => request.downloadHandler.data;
         public Texture2D texture => ((Networking.DownloadHandlerTexture)request.downloadHandler).texture;
+        public void Dispose() => request.Dispose();
     }
 }
 
