@@ -41,17 +41,16 @@ namespace ALRITRA
         }
 
         /// <summary>
-        /// Progress is kept per day of the year. On a new day the saved progress is dropped,
-        /// otherwise it is reloaded from JSON.
+        /// Progress is kept per day, stored as year * 1000 + day of the year. On a new day the saved
+        /// progress is dropped, otherwise it is reloaded from JSON.
         /// </summary>
         private void UpdateLocalProccess()
         {
             int cacheDay = PlayerPrefs.GetInt(KEY_DAY, -1);
             int nowDate;
             DateTime dateTime = TimeUtil.GetRealDateTime();
-            nowDate = dateTime.DayOfYear;
+            nowDate = dateTime.Year * 1000 + dateTime.DayOfYear;
             progressCacheDict.Clear();
-            // DayOfYear alone makes, for example, day 5 of one year match day 5 of the next year.
             if (cacheDay < 0 || nowDate != cacheDay)
             {
                 PlayerPrefs.DeleteKey(KEY_PROGRESS);
@@ -251,21 +250,23 @@ namespace ALRITRA
         }
 
         /// <summary>
-        /// Only one listener is kept. Before login, the fetch waits for event 1003, and each call
-        /// adds another handler.
+        /// Only one listener is kept. Before login, the fetch waits for event 1003, with one
+        /// handler however often this is called.
         /// </summary>
         public void AddTaskStatusListener(TaskStatusListener taskStatusListener)
         {
             this.taskStatusListener = taskStatusListener;
             if (!TPSDK.Instance.IsLoginFinished())
             {
-                EventDispatcher.AddEventListener<UserInfo>(1003,
-                    (userInfo) =>
-                {
-                    RequestData(null);
-                });
+                EventDispatcher.RemoveEventListener<UserInfo>(1003, OnLoginFinished);
+                EventDispatcher.AddEventListener<UserInfo>(1003, OnLoginFinished);
                 return;
             }
+            RequestData(null);
+        }
+
+        private void OnLoginFinished(UserInfo userInfo)
+        {
             RequestData(null);
         }
     }
