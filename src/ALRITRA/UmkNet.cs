@@ -62,12 +62,12 @@ namespace ALRITRA
 			{
 				if (!PlayerPrefs.HasKey(RANDOM_USER))
 				{
-					PlayerPrefs.SetString(RANDOM_USER,UnityEngine.Random.Range(0,999999).ToString()+"abcd");
+					PlayerPrefs.SetString(RANDOM_USER,Guid.NewGuid().ToString("N"));
 				}
 				
 				request.aid	= PlayerPrefs.GetString(RANDOM_USER);
 			}
-			request.timezone= "GMT"+DateTime.UtcNow.ToString("zzz");
+			request.timezone= "GMT"+DateTime.Now.ToString("zzz");
 			request.gaid	= string.Empty;
 			request.country = umkDelegate?.GetDeviceInfo().country;
 
