@@ -64,21 +64,13 @@ namespace GameServer
             return Convert.ToBase64String(Encoding.UTF8.GetBytes(hex));
         }
 
-        /// <summary>
-        /// Decrypts a client request body. The client encrypts with a random IV that it does not send, so the
-        /// first 8-byte block cannot be read; the JSON object is rebuilt from the first whole member after it
-        /// (the first member, server_flag, is dropped).
-        /// </summary>
+        /// <summary>Decrypts a client request body: the reverse of DesEncrypt.</summary>
         public static string DesDecryptRequest(string data, string key)
         {
             var hex = Encoding.UTF8.GetString(Convert.FromBase64String(data));
             var cipher = Convert.FromHexString(hex);
             using var des = NewDes(key);
-            var plain = des.CreateDecryptor().TransformFinalBlock(cipher, 0, cipher.Length);
-            if (plain.Length <= 8) return "{}";
-            var rest = Encoding.UTF8.GetString(plain, 8, plain.Length - 8);
-            int i = rest.IndexOf(",\"", StringComparison.Ordinal);
-            return i < 0 ? "{}" : "{" + rest.Substring(i + 1);
+            return Encoding.UTF8.GetString(des.CreateDecryptor().TransformFinalBlock(cipher, 0, cipher.Length));
         }
     }
 }
