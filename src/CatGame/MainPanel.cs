@@ -256,7 +256,7 @@ namespace CatGame
                 print(item.placeName + " 主UI 读图" + item.icon);
             }
             // Only the first landmark image is shown, so a map without landmarks throws here.
-            Sprite tmpEntity = Resources.Load<Sprite>("Texture\\" + tmpMap.landmark[0].icon);
+            Sprite tmpEntity = Resources.Load<Sprite>("Texture/" + tmpMap.landmark[0].icon);
             imageScenic.sprite = tmpEntity;
         }
 

@@ -81,7 +81,8 @@ namespace CatGame
         {
             // GetRecordCount must be at least 1 here, or index Count-1 is -1 and throws.
             int Count = Game.instance.dataService.playerData.GetRecordCount;
-            if (Count > ClockList.Count)
+            // Nothing to mark while a city other than the current one is shown.
+            if (Count > ClockList.Count || temporaryCrtyName != Game.instance.dataService.playerData.currentMap.name)
             {
                 return;
             }
@@ -126,6 +127,10 @@ namespace CatGame
             int Count = Game.instance.dataService.playerData.GetRecordCount;
             //已经能够跑的了集合数量
             int changeCount = Game.instance.dataService.playerData.clockCount;
+            if (temporaryCrtyName != Game.instance.dataService.playerData.currentMap.name)
+            {
+                return;
+            }
 
             for (int i = 0; i < ClockList.Count; i++)
             {
@@ -170,6 +175,7 @@ namespace CatGame
         /// <param name="tmpName"></param>
         private void UPclock(string tmpName)
         {
+            temporaryCrtyName = tmpName;
             //地图的表格
             Map tmpMap = Game.instance.gameConfig.GetConfig<Map>();
             //根据打卡点发出信号

@@ -42,8 +42,7 @@ namespace CatGame
 			Landmark landmark = Game.instance.gameConfig.GetConfig<Map>().landmark.Find(p => p.id == map.landmark[Game.instance.dataService.playerData.GetRecordCount].id);
 			textTitle.text = landmark.placeName;
 			textIntroduce.text = landmark.describe;
-			// Resources paths normally use forward slashes; this one is built with a backslash.
-			Sprite sprite = Resources.Load<Sprite>("Texture\\" + landmark.icon);
+			Sprite sprite = Resources.Load<Sprite>("Texture/" + landmark.icon);
 			Imagephoto.sprite = sprite;
 		}
 

@@ -151,20 +151,27 @@ namespace Game.Tests
                 "show MainPanel");
             Assert.DoesNotContain("SignInPanel", PlayerRun.Shown(output, 0));
             Assert.Contains("textTitle [\"蜘蛛侠栈道\"]", PlayerRun.Shown(output, 1));
+            Assert.Contains("Imagephoto [sprite Texture/gzt]", PlayerRun.Shown(output, 1));
             Assert.DoesNotContain("SignInPanel", PlayerRun.Shown(output, 2));
             Assert.Equal(800f, MetresLeft(PlayerRun.Shown(output, 3)));
             Assert.Contains("textTitle [\"广州塔\"]", PlayerRun.Shown(output, 4));
             var main = PlayerRun.Shown(output, 5);
-            Assert.Contains("imageScenic [sprite Texture\\glss]", main);
+            Assert.Contains("imageScenic [sprite Texture/glss]", main);
             Assert.Equal(168f, MetresLeft(main));
 
             // The new city was saved with its own check-in count.
             output = PlayerRun.Run(save, "wait 7", "show MainPanel");
             main = PlayerRun.Shown(output);
-            Assert.Contains("imageScenic [sprite Texture\\glss]", main);
+            Assert.Contains("imageScenic [sprite Texture/glss]", main);
             Assert.InRange(MetresLeft(main), 160f, 168f);
             Assert.Equal(3, (int)Saved(save)["currentCityID"]);
             Assert.Equal(new[] { 0, 0, 5, 0 }, Saved(save)["recordCount"].AsArray().Select(x => (int)x).ToArray());
+
+            // A check-in while the map shows the finished city leaves that city's nodes and journey alone.
+            output = PlayerRun.Run(save, "wait 180", "click btnMap", "click scenic2", "click closeImage", "click btnSignIn",
+                "click textbtn", "click btnMap", "show MapPanel");
+            Assert.Contains("journeyText [\"100.00%\"]", PlayerRun.Shown(output));
+            Assert.Equal(5, Regex.Matches(PlayerRun.Shown(output), "已打卡").Count);
         }
 
         [Fact]
