@@ -80,11 +80,11 @@ namespace CatGame
             {
                 if (Convert.ToInt32(Convert.ToChar(CString.Substring(i, 1))) < Convert.ToInt32(Convert.ToChar(128)))
                 {
-                    BoolValue = false;
+                    return BoolValue = false;
                 }
                 else
                 {
-                    return BoolValue = true;
+                    BoolValue = true;
                 }
             }
             return BoolValue;

@@ -51,14 +51,14 @@ namespace CatGame
 			{
 				playerData.count = Game.instance.gameConfig.MaxFrequency;
 			}
+			// Marks when the last charge was added, for the countdown shown by listeners.
+			coolDownTime = Time.time;
 			Notification notify = new Notification(109);
 			notify.SetInt("count", playerData.count);
 			notify.SetFloat("coolDownTime", coolDownTime);
 			notify.Send();
 
 			Utility.Save(_playerData, "PlayerData");
-			// Marks when the last charge was added, for the countdown shown by listeners.
-			coolDownTime = Time.time;
 		}
 		void Init()
 		{

@@ -57,6 +57,11 @@ namespace CatGame
         private int BuyCatCount;
 
         /// <summary>
+        /// The running fill of BuyCatProgress, stopped before a new one starts.
+        /// </summary>
+        private Coroutine coolDownBar;
+
+        /// <summary>
         /// 猫猫的速度
         /// </summary>
         public float catSpeed = 1.2f;
@@ -141,7 +146,7 @@ namespace CatGame
             {
                 // Time.time minus coolDownTime is passed in, but CoolDown2 ignores it and always
                 // starts the bar from zero.
-                StartCoroutine(CoolDown2(Time.time - Game.instance.dataService.coolDownTime));
+                coolDownBar = StartCoroutine(CoolDown2(Time.time - Game.instance.dataService.coolDownTime));
             }
 
             if (Game.instance.dataService.playerData.CAIS != 1)
@@ -207,7 +212,11 @@ namespace CatGame
             countText.text = count.ToString() + "/20";
             if (count < Game.instance.gameConfig.MaxFrequency)
             {
-                StartCoroutine(CoolDown2(coolDownTime));
+                if (coolDownBar != null)
+                {
+                    StopCoroutine(coolDownBar);
+                }
+                coolDownBar = StartCoroutine(CoolDown2(coolDownTime));
             }
             else
             {

@@ -80,12 +80,12 @@ namespace CatGame
         IEnumerator ExecuteAction(System.Action action, float delay)
         {
             yield return new WaitForSeconds(delay);
-            // Removal before the delay ends cancels a one-shot action; the action runs before it
-            // is removed from the list.
+            // Removal before the delay ends cancels a one-shot action; the action is removed from
+            // the list before it runs, so it may register itself again.
             if (actionsList.Contains(action))
             {
-                action?.Invoke();
                 actionsList.Remove(action);
+                action?.Invoke();
             }
            
         }
