@@ -185,6 +185,7 @@ namespace ALRITRA
                             confettiParticle.Play();
                             if (gameRoundTablePlay.fragmentDouble)
                             {
+                                bottomBtn.gameObject.SetActive(true);
                                 bottomBtn.RegisterAction("奖励翻倍", TPTemplateConfig.Instance.turntableDoubleVideoId,
                                 () =>
                                 {

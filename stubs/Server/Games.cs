@@ -352,9 +352,8 @@ namespace GameServer
                     a.seq++;
                     token = $"F{a.uk}-{a.seq}";
                     a.fragTickets[token] = new FragmentTicket { cellId = won.id };
-                    after = new JArray(
-                        new JObject { ["gameCode"] = GetFragment, ["ads"] = Ads(T.claimVideo, false) },
-                        new JObject { ["gameCode"] = ExFragment, ["ads"] = Ads(true, false) });
+                    after = new JArray(new JObject { ["gameCode"] = GetFragment, ["ads"] = Ads(T.claimVideo, false) });
+                    if (T.exchange) after.Add(new JObject { ["gameCode"] = ExFragment, ["ads"] = Ads(true, false) });
                     break;
             }
             return Data(a, TurnVideo(a), false, new JObject { ["gameRoundTablePlay"] = TurnPlay(a, baseUrl, won, token, false) },

@@ -143,6 +143,8 @@ namespace GameServer
         /// <summary>Coins given for a won fragment exchanged for cash.</summary>
         public long exchangeCoins = 1000;
         public bool claimVideo = true;
+        /// <summary>Whether a won fragment may be exchanged for cash (the exchange after-event).</summary>
+        public bool exchange = true;
     }
 
     public class TurntableCell

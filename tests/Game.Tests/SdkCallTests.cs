@@ -76,6 +76,23 @@ namespace Game.Tests
             var refused = PlayerRun.Shown(output, 14);
             Assert.DoesNotContain("TPTurntableSettleView", refused);
             Assert.Contains("网络开小差，请稍后重试～", refused);
+
+            // A won fragment with no exchange offer: once claimed, the double button is shown.
+            var t = PlayerRun.Server.State.turntable;
+            var weights = t.cells.Select(c => c.weight).ToArray();
+            lock (PlayerRun.Server.Gate) { t.exchange = false; t.cells.ForEach(c => c.weight = c.type == 2 ? 1 : 0); }
+            try
+            {
+                output = PlayerRun.Run(PlayerRun.NewSave(), "wait 3", "call SDKMananger.ShowTurnTable", "wait 1", spin[0], spin[1], spin[2],
+                    "click TPTurntableSettleView(Clone)/topBtn", "wait 3", "show TPTurntableSettleView(Clone)");
+            }
+            finally
+            {
+                lock (PlayerRun.Server.Gate) { t.exchange = true; for (int i = 0; i < weights.Length; i++) t.cells[i].weight = weights[i]; }
+            }
+            Assert.DoesNotContain("bottomBtn", PlayerRun.Shown(output, 0));
+            Assert.Contains("rewardText [\"手机碎片 x1\"]", PlayerRun.Shown(output, 1));
+            Assert.Contains("bottomBtn\n    titleText [\"奖励翻倍\"]", PlayerRun.Shown(output, 1));
         }
 
         #endregion
