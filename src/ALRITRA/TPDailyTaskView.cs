@@ -191,9 +191,12 @@ namespace ALRITRA
             TPRequestMgr<GameNet>.Instance.FetchGameAward(gameCode, (success, code, errMsg, gameServerData) =>
             {
                 // The request flag and loading view are reset before branching, so failures also
-                // re-enable claiming.
+                // re-enable claiming; the loading view only while the view still exists.
                 isRequesting = false;
-                loadingView.SetActive(false);
+                if (this != null)
+                {
+                    loadingView.SetActive(false);
+                }
                 if (success && gameServerData != null)
                 {
                     // Only the first award is credited to the local coin balance and shown.
@@ -207,7 +210,10 @@ namespace ALRITRA
                         // The task is marked received locally, then the list is rebuilt so its row
                         // shows the received state.
                         DailyTaskManager.GetInstance().GoReceive(gameCode);
-                        TPView<TPDailyTaskView>.Instance.uListView.SetData(DailyTaskManager.GetInstance().GetTaskList());
+                        if (TPView<TPDailyTaskView>.Instance != null)
+                        {
+                            TPView<TPDailyTaskView>.Instance.uListView.SetData(DailyTaskManager.GetInstance().GetTaskList());
+                        }
                         return;
                     }
                 }
