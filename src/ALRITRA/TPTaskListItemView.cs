@@ -57,6 +57,8 @@ namespace ALRITRA {
                         case PlayAwardTypeEnum.point:
                         case PlayAwardTypeEnum.optionalProps:
                             {
+                                imageAward.sprite = spriteGold;
+                                amout.text = "";
                                 break;
                             }
                         case PlayAwardTypeEnum.diamond:
