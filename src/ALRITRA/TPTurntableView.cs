@@ -205,7 +205,7 @@ namespace ALRITRA
             // the centre of the hit slot. With 8 slots and hitIndex 2, the target is -1800 - 45 *
             // 2.5 = -1912.5 degrees. Negative angles turn it clockwise, and the 4-second OutCirc
             // ease slows it to a stop.
-            oriParent.DOLocalRotate(new Vector3(0, 0, -1800 - 360f / gameRoundTableItemWrapperInfos.Count * (0.5f + hitIndex)), 4, RotateMode.Fast).SetEase(Ease.OutCirc).OnComplete(() =>
+            oriParent.DOLocalRotate(new Vector3(0, 0, -1800 - 360f / gameRoundTableItemWrapperInfos.Count * (0.5f + hitIndex)), 4, RotateMode.FastBeyond360).SetEase(Ease.OutCirc).OnComplete(() =>
             {
                 runningEffect.gameObject.SetActive(false);
                 runningEndEffect.Play();
