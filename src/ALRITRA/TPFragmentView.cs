@@ -65,8 +65,15 @@ namespace ALRITRA
 		{
 			titleText.text = gameRoundTableFragmentInfo.mainTitle;
 			subText.text = gameRoundTableFragmentInfo.secondTitle;
-			// Items are added each time Layout runs and never cleared here, so a repeated Show on
-			// a live instance appends duplicates.
+			// Items from an earlier Layout are destroyed first, so a repeated Show on a live
+			// instance lists each fragment once.
+			foreach (Transform child in oriParent)
+			{
+				if (child.gameObject != oriItem)
+				{
+					Destroy(child.gameObject);
+				}
+			}
 			for (int i = 0; i < gameRoundTableFragmentInfo.fragmentItemList.Count; i++)
 			{
 				GameObject itemGo = GameObject.Instantiate(oriItem);

@@ -38,7 +38,7 @@ namespace ALRITRA
 					TPToastView.Show("网络开小差，请稍后重试～");
 					if (!string.IsNullOrEmpty(eventName))
 					{
-						string endName = string.Empty;
+						string endName = eventName;
 						// Strips a trailing "ad" from the event name for the fail event only; a
 						// name shorter than two characters throws here.
 						if (eventName.Substring(eventName.Length - 2, 2).Equals("ad"))

@@ -357,7 +357,10 @@ namespace ALRITRA
                             break;
                         }
                     }
-                    DailyTaskManager.GetInstance().CompleteStep(TaskType.DoubleAward);
+                    if (isDouble)
+                    {
+                        DailyTaskManager.GetInstance().CompleteStep(TaskType.DoubleAward);
+                    }
                 }
                 else
                 {
@@ -426,6 +429,10 @@ namespace ALRITRA
             {
                 if (success)
                 {
+                    if (this == null)
+                    {
+                        return;
+                    }
                     hasDouble = true;
                     Layout(gameServerData);
                     DailyTaskManager.GetInstance().CompleteStep(TaskType.DoubleAward);

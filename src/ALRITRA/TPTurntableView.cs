@@ -89,6 +89,7 @@ namespace ALRITRA
 
         private void PlayBtnAnimationPlay()
         {
+            playBtn.transform.DOKill();
             playBtn.transform.DOScale(0.9f, 0.5f).SetLoops(-1, LoopType.Yoyo);
         }
 
@@ -463,12 +464,12 @@ namespace ALRITRA
                         //更新客户端剩余抽奖次数
                         UpdateLeft();
                         playBtnVideoObj.SetActive(TPGlobalData.turntableData.ads.actual.video);
+                        tipsObj.SetActive(false);
                     }
 
                     // This runs even if the view was destroyed, because it only changes saved
-                    // state and tipsObj.
+                    // state.
                     TPArchiveManager.HasTurntableReward = true;
-                    tipsObj.SetActive(false);
 
                     Dictionary<string, string> dict = new Dictionary<string, string>();
                     
