@@ -185,6 +185,7 @@ namespace ALRITRA
                             confettiParticle.Play();
                             if (gameRoundTablePlay.fragmentDouble)
                             {
+                                bottomBtn.gameObject.SetActive(true);
                                 bottomBtn.RegisterAction("奖励翻倍", TPTemplateConfig.Instance.turntableDoubleVideoId,
                                 () =>
                                 {
@@ -356,7 +357,10 @@ namespace ALRITRA
                             break;
                         }
                     }
-                    DailyTaskManager.GetInstance().CompleteStep(TaskType.DoubleAward);
+                    if (isDouble)
+                    {
+                        DailyTaskManager.GetInstance().CompleteStep(TaskType.DoubleAward);
+                    }
                 }
                 else
                 {
@@ -425,6 +429,10 @@ namespace ALRITRA
             {
                 if (success)
                 {
+                    if (this == null)
+                    {
+                        return;
+                    }
                     hasDouble = true;
                     Layout(gameServerData);
                     DailyTaskManager.GetInstance().CompleteStep(TaskType.DoubleAward);

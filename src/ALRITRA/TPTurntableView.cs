@@ -89,6 +89,7 @@ namespace ALRITRA
 
         private void PlayBtnAnimationPlay()
         {
+            playBtn.transform.DOKill();
             playBtn.transform.DOScale(0.9f, 0.5f).SetLoops(-1, LoopType.Yoyo);
         }
 
@@ -205,7 +206,7 @@ namespace ALRITRA
             // the centre of the hit slot. With 8 slots and hitIndex 2, the target is -1800 - 45 *
             // 2.5 = -1912.5 degrees. Negative angles turn it clockwise, and the 4-second OutCirc
             // ease slows it to a stop.
-            oriParent.DOLocalRotate(new Vector3(0, 0, -1800 - 360f / gameRoundTableItemWrapperInfos.Count * (0.5f + hitIndex)), 4, RotateMode.Fast).SetEase(Ease.OutCirc).OnComplete(() =>
+            oriParent.DOLocalRotate(new Vector3(0, 0, -1800 - 360f / gameRoundTableItemWrapperInfos.Count * (0.5f + hitIndex)), 4, RotateMode.FastBeyond360).SetEase(Ease.OutCirc).OnComplete(() =>
             {
                 runningEffect.gameObject.SetActive(false);
                 runningEndEffect.Play();
@@ -463,12 +464,12 @@ namespace ALRITRA
                         //更新客户端剩余抽奖次数
                         UpdateLeft();
                         playBtnVideoObj.SetActive(TPGlobalData.turntableData.ads.actual.video);
+                        tipsObj.SetActive(false);
                     }
 
                     // This runs even if the view was destroyed, because it only changes saved
-                    // state and tipsObj.
+                    // state.
                     TPArchiveManager.HasTurntableReward = true;
-                    tipsObj.SetActive(false);
 
                     Dictionary<string, string> dict = new Dictionary<string, string>();
                     
