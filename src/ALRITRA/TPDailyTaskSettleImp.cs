@@ -59,7 +59,7 @@ namespace ALRITRA
         }
         /// <summary>
         /// The interstitial is only considered for hide type 0, and then only if the server's ad
-        /// flags enable it. The list is refreshed for every hide type.
+        /// flags enable it. The list is refreshed for every hide type while the task view exists.
         /// </summary>
         public void OnHide(int type)
         {
@@ -70,7 +70,10 @@ namespace ALRITRA
                     ShowMixtureAdByClient();
                 }
             }
-            tPView.uListView.SetData(DailyTaskManager.GetInstance().GetTaskList());
+            if (tPView != null)
+            {
+                tPView.uListView.SetData(DailyTaskManager.GetInstance().GetTaskList());
+            }
         }
         private void ShowMixtureAdByClient()
         {
