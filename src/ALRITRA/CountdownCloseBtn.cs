@@ -23,16 +23,16 @@ namespace ALRITRA
 
         public void StartTimer(float duration, int repeat)
         {
-            // A zero duration or repeat shows the close mark at once but leaves times as it was,
-            // so clicks still close only if times is already 0.
-            if(duration == 0 || repeat == 0)
-            {
-                contentText.text = "X";
-                return;
-            }
             if (timer != null)
             {
                 timer.Destroy();
+            }
+            // A zero duration or repeat stops any running countdown and lets clicks close at once.
+            if(duration == 0 || repeat == 0)
+            {
+                times = 0;
+                contentText.text = "X";
+                return;
             }
             times = repeat;
             contentText.text = times.ToString();

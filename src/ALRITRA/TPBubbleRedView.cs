@@ -332,10 +332,9 @@ namespace ALRITRA
                 else
                 {
                     lifeDelegate?.OnFailed(TPRedDismissReason.ServerNo);
-                    // Server disabled envelopes: config is cleared and an award request is used to
-                    // refresh it.
+                    // Server disabled envelopes: config is cleared and fetched again.
                     TPGlobalData.bubbleData = null;
-                    TPRequestMgr<GameNet>.Instance.FetchGameAward("GameBubble", (success, code, errMsg, gameServerData) =>
+                    TPRequestMgr<GameNet>.Instance.FetchGameInfo("GameBubble", (success, code, errMsg, gameServerData) =>
                     {
                         if (success)
                         {

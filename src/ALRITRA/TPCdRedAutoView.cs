@@ -44,7 +44,7 @@ public class TPCdRedAutoView : TPView<TPCdRedAutoView>
 
     public static void Triggered(string gameCode, GameDataDynamic gameData, Vector3 position, TPRedLifeDelegate lifeDelegate = null)
     {
-        if (gameCode == null || gameData == null)
+        if (gameCode == null || gameData == null || GetCdBoxInfo(gameCode) == null)
         {
             if (lifeDelegate != null)
             {
@@ -100,8 +100,8 @@ public class TPCdRedAutoView : TPView<TPCdRedAutoView>
         var settings = new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore };
         actionJson = JsonConvert.DeserializeObject<TPCdRedAutoView.ActionJson>(passData.actionJson, settings);
 
-        // GetCdBoxInfo returns null when no config entry matches, and the title, content and every
-        // ad id read later depend on this value.
+        // Triggered has checked that a config entry matches; the title, content and every ad id
+        // read later depend on this value.
         cdBoxInfo = GetCdBoxInfo(code);
         titleText.text = cdBoxInfo.title;
         contentTips.text = cdBoxInfo.content;
@@ -111,7 +111,7 @@ public class TPCdRedAutoView : TPView<TPCdRedAutoView>
         openNoAdBtnText.gameObject.SetActive(!passData.ads.actual.video);
     }
 
-    CdRedInfo GetCdBoxInfo(string gameCode)
+    static CdRedInfo GetCdBoxInfo(string gameCode)
     {
         CdRedInfo tempCdBoxInfo = null;
         for (int i = 0; i < TPTemplateConfig.Instance.cdRedInfos.Count; i++)
@@ -181,13 +181,13 @@ public class TPCdRedAutoView : TPView<TPCdRedAutoView>
     private void ShowCloseAnim(GameObject panel)
     {
         panel.transform.DOScale(0.1f, 0.5f);
-        // Scale and position are reset to zero after the fly-back so the panel does not keep the
-        // shrunk state; the interstitial check runs only after removal.
+        // Scale is reset to one and position to zero after the fly-back so the panel does not keep
+        // the shrunk state; the interstitial check runs only after removal.
         panel.transform.DOMove(animPosition, 0.5f).OnComplete(delegate
         {
             panel.SetActive(false);
             this.gameObject.SetActive(false);
-            panel.transform.DOScale(0, 0f);
+            panel.transform.DOScale(1, 0f);
             panel.transform.DOMove(Vector3.zero, 0f);
             lifeDelegate?.OnDestory(TPRedDismissReason.UserClose);
             RemoveFromSuperView();
@@ -222,7 +222,7 @@ public class TPCdRedAutoView : TPView<TPCdRedAutoView>
         }, null, delegate (string adId)
         {
             // The next interstitial is preloaded only when the global pass data enables
-            // interstitials; after the ad closes, the per-code count is incremented again.
+            // interstitials.
             if (TPGlobalData.passData.extensions.gamePassEnvelope.interstitial)
             {
                 SOLRIFENCategory.PreloadByClient(SdkMgr.MixtureAd, cdBoxInfo.cdRedInsAdId);
@@ -230,7 +230,6 @@ public class TPCdRedAutoView : TPView<TPCdRedAutoView>
             TPRequestMgr<GameNet>.Instance.StatAd(gameCode, 1, 1);
            
                lifeDelegate?.OnInsFinish();
-               TPArchiveManager.SetCdBoxInsCount(gameCode, TPArchiveManager.GetCdBoxInsCount(gameCode) + 1);
            
         }, delegate (string adId)
         {

@@ -36,13 +36,14 @@ namespace ALRITRA
         private bool FetchGameAwardShowing = false;
 
         /// <summary>
-        /// Entry point: reports ServerNo when code or data is null and MaxLimit once the daily
-        /// count has reached dailyEnvelopeMax, and in both cases no view is created.
+        /// Entry point: reports ServerNo when code or data is null or no config entry matches the
+        /// code, and MaxLimit once the daily count has reached dailyEnvelopeMax; then no view is
+        /// created.
         /// </summary>
         public static void Triggered(string gameCode, GameDataDynamic gameData, Vector3 position, TPRedLifeDelegate lifeDelegate = null)
         {
             
-            if (gameCode == null || gameData == null)
+            if (gameCode == null || gameData == null || GetCdBoxInfo(gameCode) == null)
             {
                 if (lifeDelegate != null)
                 {
@@ -100,7 +101,7 @@ namespace ALRITRA
             actionJson = JsonConvert.DeserializeObject<ActionJson>(this.passData.actionJson, settings);
 
 
-            // Null when no config Id matches the code, and then the next line throws.
+            // Triggered has checked that a config Id matches the code.
             cdBoxInfo = GetCdBoxInfo(code);
             titleText.text = cdBoxInfo.title;
             contentTips.text = cdBoxInfo.content;
@@ -111,7 +112,7 @@ namespace ALRITRA
             }
         }
 
-        private CdRedInfo GetCdBoxInfo(string gameCode)
+        private static CdRedInfo GetCdBoxInfo(string gameCode)
         {
             CdRedInfo info = null;
             for (var i = 0; i < TPTemplateConfig.Instance.cdRedInfos.Count; i++)
@@ -143,9 +144,9 @@ namespace ALRITRA
             }
             Singleton<SDKMananger>.instance.Track("限时红包-关闭-点击");
 
-            // The pending rewarded video is cancelled before the interstitial is shown.
+            // The pending rewarded video is cancelled; ShowIns shows the interstitial by the close
+            // schedule.
             SOLRIFENCategory.CancelMixtureAdByClient(Solrifen.Unity.SdkMgr.MixtureAd, cdBoxInfo.cdRedVideoAdId);
-            ShowMixtureAdByClient();
 
             // This huge vector marks "no fly-away target"; any other position shrinks the panel
             // toward it instead of fading.
@@ -163,6 +164,7 @@ namespace ALRITRA
                     }
                     RemoveFromSuperView();
                 });
+                ShowIns();
             }
             EventTrackCategory.Track(Solrifen.Unity.SdkMgr.EventTracker, GetEventTrackerType() + GetEventTrackerTypeVideo() + "closeclick");
         }
@@ -175,7 +177,7 @@ namespace ALRITRA
             panel.transform.DOMove(this.animPosition, 0.5f).OnComplete(() =>{
                 panel.SetActive(false);
                 gameObject.SetActive(false);
-                panel.transform.DOScale(0f, 0f);
+                panel.transform.DOScale(1f, 0f);
                 panel.transform.DOMove(Vector3.zero, 0f);
 
                 if (lifeDelegate != null)
@@ -225,10 +227,6 @@ namespace ALRITRA
                     // judging by the two call sites.
                     TPRequestMgr<GameNet>.Instance.StatAd(gameCode, 1, 1);
                     lifeDelegate?.OnInsFinish();
-
-                    // This adds a second count on top of the one in ShowIns when that path led
-                    // here.
-                    TPArchiveManager.SetCdBoxInsCount(gameCode, TPArchiveManager.GetCdBoxInsCount(gameCode) + 1);
                 },
                 (adId) =>
                 {

@@ -74,11 +74,11 @@ namespace ALRITRA
             }
             
 
-            // Before Init only the delegate is cached; Init will fetch this code because its flag
-            // is set.
+            // The delegate is attached or cached first; before Init nothing else is done, as Init
+            // will fetch this code because its flag is set.
+            AddDelegate(id, RedDelegate);
             if (!initialized)
             {
-                AddDelegate(id, RedDelegate);
                 return;
             }
 
@@ -169,6 +169,8 @@ namespace ALRITRA
             if (cdRedDict.ContainsKey(gameCode))
             {
                 cdRedDict[gameCode].Addelegate(RedDelegate);
+                // Cached as well, so the CdRed that a later StartCd builds for the code keeps it.
+                cacheCdRedDelegateList.Add(new CacheCdRedDelegate(gameCode, RedDelegate));
             }
             else
             {
@@ -252,8 +254,7 @@ namespace ALRITRA
         }
 
         /// <summary>
-        /// Only cached delegates hear of the failure; ones attached directly to a running CdRed are
-        /// not called.
+        /// Only cached delegates hear of the failure.
         /// </summary>
         private static void CallBackOpenRedFailed(string gameCode)
         {

@@ -41,12 +41,12 @@ namespace ALRITRA
         public GameObject redBg;
 
         /// <summary>
-        /// Entry point. A null code or data reports ServerNo and a used-up daily quota reports
-        /// MaxLimit; in both cases no view is created.
+        /// Entry point. A null code or data or a code with no config entry reports ServerNo and a
+        /// used-up daily quota reports MaxLimit; in both cases no view is created.
         /// </summary>
         public static void Triggered(string gameCode, GameDataDynamic gameData, TPRedLifeDelegate lifeDelegate = null, bool useCloseAnim = false, GameObject smallRedBtn = null)
         {
-            if (gameCode == null || gameData == null)
+            if (gameCode == null || gameData == null || GetCdBoxInfo(gameCode) == null)
             {
                 if (lifeDelegate != null)
                 {
@@ -96,8 +96,8 @@ namespace ALRITRA
             };
             this.actionJson = JsonConvert.DeserializeObject<ActionJson>(data.actionJson, settings);
 
-            // Returns null when no config entry matches, and the title and ad ids below read from
-            // it.
+            // Triggered has checked that a config entry matches; the title and ad ids below read
+            // from it.
             this.cdBoxInfo = GetCdBoxInfo(code);
 
             titleText.text = this.cdBoxInfo.title;
@@ -117,7 +117,7 @@ namespace ALRITRA
         /// Config entries are matched by prefixing their Id with "GameBubble__". The first match
         /// wins.
         /// </summary>
-        private CdRedInfo GetCdBoxInfo(string gameCode)
+        private static CdRedInfo GetCdBoxInfo(string gameCode)
         {
             CdRedInfo cdRedInfo = null;
             for (int i = 0; i < TPTemplateConfig.Instance.cdRedInfos.Count; i++)
@@ -173,7 +173,7 @@ namespace ALRITRA
                 this.gameObject.SetActive(false);
                 // The panel scale and position are reset after the tween because the view object
                 // can be shown again.
-                panel.transform.DOScale(0, 0);
+                panel.transform.DOScale(1, 0);
                 panel.transform.DOMove(Vector3.zero, 0);
                 lifeDelegate?.OnDestory(TPRedDismissReason.UserClose);
                 RemoveFromSuperView();
@@ -209,9 +209,6 @@ namespace ALRITRA
                 }
                 TPRequestMgr<GameNet>.Instance.StatAd(gameCode, 1, 1);
                 lifeDelegate?.OnInsFinish();
-                // A shown interstitial bumps the count a second time, on top of the bump in
-                // ShowIns.
-                TPArchiveManager.SetCdBoxInsCount(gameCode, TPArchiveManager.GetCdBoxInsCount(gameCode) + 1);
             },(adId) => {
                 Debug.Log("刷新插屏:" + adId);
             },false,"");

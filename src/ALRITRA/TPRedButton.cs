@@ -22,6 +22,11 @@ namespace ALRITRA
             });
         }
 
+        private void OnDestroy()
+        {
+            EventDispatcher.RemoveEventListener<float>(1000, OnBalanceChanged);
+        }
+
         private void OnBalanceChanged(float amount)
         {
             balanceText.text = (amount / 10000f).ToString("f2") + "元";
