@@ -220,12 +220,14 @@ namespace Game.Tests
         {
             var output = PlayerRun.Run(PlayerRun.NewSave(), Cmds(Login,
                 "call SDKMananger.AddFixRedEvent fixDone fixTick fixGot fixFail", "call SDKMananger.CdRedManagerView", "wait 1",
+                "call SDKMananger.AddFixRedEvent againDone againTick againGot againFail", "call SDKMananger.CdRedManagerView", "wait 1",
                 "call SDKMananger.ShowFixRed", "wait 60", "call SDKMananger.ShowFixRed", "wait 1", "show TPCanvas",
                 "click TPCdRedFixView(Clone)/closeBtn", "wait 1",
                 "call SDKMananger.AddAutoRedEvent autoGot autoDone", "call SDKMananger.ShowAutoRed", "wait 1", "show TPCanvas",
                 "click TPCdRedAutoView(Clone)/openBtn", "wait 3", "show TPCanvas"));
             var beforeDone = output.Substring(0, output.IndexOf("callback fixDone()", StringComparison.Ordinal));
             Assert.Contains("callback fixFail()", beforeDone);
+            Assert.Contains("callback againFail()", beforeDone);
             Assert.Contains("callback fixTick(30)", beforeDone);
             Assert.Contains("titleText [\"限时红包\"]", PlayerRun.Shown(output, 0));
             var auto = PlayerRun.Shown(output, 1);
@@ -236,6 +238,36 @@ namespace Game.Tests
             var settled = PlayerRun.Shown(output, 2);
             Assert.Contains("TPRedSettleView(Clone)", settled);
             Assert.DoesNotContain("TPCdRedAutoView", settled);
+        }
+
+        [Fact]
+        public void ClosesCountOnceTowardTheInterstitialScheduleAndAnUnconfiguredCodeOpensNoView()
+        {
+            var codes = new[] { "GameBubble__CountDown", "GameBubble__PopUp", "GameBubble__*" };
+            var saved = codes.ToDictionary(c => c, c => Server.State.games[c]);
+            lock (Server.Gate)
+                foreach (var c in codes)
+                {
+                    var g = JObject.FromObject(saved[c]).ToObject<GameSetting>();
+                    (g.interstitial, g.interstitialBegin, g.interstitialClose, g.interstitialMax) = (true, 2, 1, 10);
+                    Server.State.games[c] = g;
+                }
+            string output;
+            try
+            {
+                string[] Close(string show, string view) => Enumerable.Repeat(new[] { show, "wait 1", $"click {view}/closeBtn", "wait 2" }, 3).SelectMany(x => x).ToArray();
+                output = PlayerRun.Run(PlayerRun.NewSave(), Cmds(Login, "call SDKMananger.CdRedManagerView", "call TPCdRedManager.StartCd Nope", "wait 61",
+                    Close("call SDKMananger.ShowFixRed", "TPCdRedFixView(Clone)"), Close("call SDKMananger.ShowAutoRed", "TPCdRedAutoView(Clone)"),
+                    Close("call TPCdRedManager.ShowRed TimeRed", "TPCdRedView(Clone)"), "wait 40", "call TPCdRedManager.ShowRed Nope", "wait 1", "show TPCanvas"));
+            }
+            finally
+            {
+                lock (Server.Gate) foreach (var c in codes) Server.State.games[c] = saved[c];
+            }
+            foreach (var name in new[] { "限时", "惊喜", "定时" })
+                Assert.Equal(1, Regex.Matches(output, $"插屏-{name}红包-关闭  成功展示").Count);
+            Assert.DoesNotContain("NullReferenceException", output);
+            Assert.DoesNotContain("TPCdRedFixView", PlayerRun.Shown(output, 0));
         }
 
         #endregion
