@@ -103,6 +103,12 @@ namespace Game.Tests
             Assert.Contains("OpenBubbleRedAd:SettleComplete", output);
             Assert.Equal(20, Count(output, "trackEvent Bubble_settlement_show {\"source\":\"home\"}"));
             Assert.Contains("CloseBubbleRedAd:MaxLimit", After(output, "call SDKMananger.OpenBubbleRedAd 6,6"));
+            // Switched off on the server: the bubble is refused and its info fetched again, with no award request.
+            lock (PlayerRun.Server.Gate) PlayerRun.Server.State.games["GameBubble"].enabled = false;
+            try { output = PlayerRun.Run(PlayerRun.NewSave(), "wait 3", "call SDKMananger.OpenBubbleRedAd 5,5", "wait 1"); }
+            finally { lock (PlayerRun.Server.Gate) PlayerRun.Server.State.games["GameBubble"].enabled = true; }
+            Assert.Contains("CloseBubbleRedAd:ServerNo", output);
+            Assert.DoesNotContain("game/finished", After(output, "call SDKMananger.OpenBubbleRedAd"));
         }
 
         [Fact]
