@@ -84,9 +84,11 @@ public class RedManager : MonoBehaviour {
         iconImage.sprite = TPConfig.Instance.redIcon;
 
 
-        // Reads element 0 of the withdraw list with no length check, so an empty list throws here
-        // before the fetch below is made.
-        openWithdrawMinText.text = accountWithdrawMinText.text = TPGlobalData.wxWithdrawDatas[0].amount.ToString();
+        // The smallest withdraw amount is element 0 of the withdraw list, when it has one.
+        if (TPGlobalData.wxWithdrawDatas.Count > 0)
+        {
+            openWithdrawMinText.text = accountWithdrawMinText.text = TPGlobalData.wxWithdrawDatas[0].amount.ToString();
+        }
 
         TPRequestMgr<GameNet>.Instance.FetchGameInfo("GameRedEnvelope", (success, code, errMsg, gameServerData) =>
         {

@@ -279,9 +279,9 @@ namespace Game.Tests
     [CollectionDefinition("server switches", DisableParallelization = true)]
     public class ServerSwitches { }
 
-    /// <summary>Runs alone: it turns the server's "ad" switch off for every player (S12).</summary>
+    /// <summary>Runs alone: each test changes a setting of the server for every player.</summary>
     [Collection("server switches")]
-    public class AdSwitchTests
+    public class ServerWideSettingTests
     {
         [Fact]
         public void WithTheAdSwitchOffAnAdReportsItsFailure()
@@ -294,6 +294,19 @@ namespace Game.Tests
             Assert.Contains("isOpenAd----------------------False", output);
             Assert.DoesNotContain("adId:block_hammer", output);
             Assert.Contains("trackEvent Hammer_Tool_Video_Failed", output);
+        }
+
+        [Fact]
+        public void RedManagerStartsWithNoWeChatWithdrawOption()
+        {
+            var options = PlayerRun.Server.State.withdrawOptions;
+            var all = options.ToList();
+            string output;
+            lock (PlayerRun.Server.Gate) options.RemoveAll(o => o.paymentType == "Wechat");
+            try { output = PlayerRun.Run(PlayerRun.NewSave(), "wait 3", "call RedManager.Init", "wait 1", "show RedManager"); }
+            finally { lock (PlayerRun.Server.Gate) { options.Clear(); options.AddRange(all); } }
+            Assert.DoesNotContain("ArgumentOutOfRangeException", output);
+            Assert.Matches("awardText \\[\"0\\.\\d\\d元\"\\]", PlayerRun.Shown(output));
         }
     }
 }
