@@ -258,8 +258,8 @@ namespace ALRITRA
             this.taskStatusListener = taskStatusListener;
             if (!TPSDK.Instance.IsLoginFinished())
             {
-                EventDispatcher.RemoveEventListener<UserInfo>(1003, OnLoginFinished);
-                EventDispatcher.AddEventListener<UserInfo>(1003, OnLoginFinished);
+                EventDispatcher.RemoveEventListener<UserInfo>(TPEventConst.EVENT_LOGIN_SUCCESS, OnLoginFinished);
+                EventDispatcher.AddEventListener<UserInfo>(TPEventConst.EVENT_LOGIN_SUCCESS, OnLoginFinished);
                 return;
             }
             RequestData(null);

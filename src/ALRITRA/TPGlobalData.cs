@@ -49,8 +49,8 @@ namespace ALRITRA
             {
                 _coinAmount = value;
                 moneyAmount = _coinAmount / 10000;
-                EventDispatcher.TriggerEvent(1000, _coinAmount);
-                EventDispatcher.TriggerEvent(1006, moneyAmount);
+                EventDispatcher.TriggerEvent(TPEventConst.EVENT_BALANCE_COIN_CHANGED, _coinAmount);
+                EventDispatcher.TriggerEvent(TPEventConst.EVENT_BALANCE_MOMEY_CHANGED, moneyAmount);
             }
         }
 

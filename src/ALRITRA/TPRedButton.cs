@@ -13,7 +13,7 @@ namespace ALRITRA
         {
             // Balances are in ten-thousandths of a yuan, like coinAmount. For example, 25000 shows
             // as "2.50元".
-            EventDispatcher.AddEventListener<float>(1000, OnBalanceChanged);
+            EventDispatcher.AddEventListener<float>(TPEventConst.EVENT_BALANCE_COIN_CHANGED, OnBalanceChanged);
             balanceText.text = (TPGlobalData.coinAmount / 10000f).ToString("f2") + "元";
             // 按钮事件
             ButtonClickHelper.AddClickEvent(this.gameObject, (go) =>
@@ -24,7 +24,7 @@ namespace ALRITRA
 
         private void OnDestroy()
         {
-            EventDispatcher.RemoveEventListener<float>(1000, OnBalanceChanged);
+            EventDispatcher.RemoveEventListener<float>(TPEventConst.EVENT_BALANCE_COIN_CHANGED, OnBalanceChanged);
         }
 
         private void OnBalanceChanged(float amount)

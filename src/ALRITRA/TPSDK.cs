@@ -97,7 +97,7 @@ namespace ALRITRA
                     TimeUtil.SetServerTime(userInfo.loginTimeStamp);
                     TPCdRedManager.Init();
                     isLoginFinished = true;
-                    EventDispatcher.TriggerEvent(1003, userInfo);
+                    EventDispatcher.TriggerEvent(TPEventConst.EVENT_LOGIN_SUCCESS, userInfo);
                     loginComplete?.Invoke(true, userInfo);
                 }
                 else
@@ -284,8 +284,8 @@ namespace ALRITRA
                         TPGlobalData.userInfo.avatar = userInfo.avatar;
                         TPGlobalData.userInfo.thirdPartType = 1;
 
-                        EventDispatcher.TriggerEvent(1001, 1);
-                        EventDispatcher.TriggerEvent(1002, userInfo.nickname, userInfo.avatar);
+                        EventDispatcher.TriggerEvent(TPEventConst.EVENT_THIRD_PART_TYPE_CHANGED, 1);
+                        EventDispatcher.TriggerEvent(TPEventConst.EVENT_WX_INFO_CHANGED, userInfo.nickname, userInfo.avatar);
 
                         bindWXComplete?.Invoke(true, userInfo);
                         Debug.Log("TPWx.BindWXCode Success");
@@ -328,13 +328,13 @@ namespace ALRITRA
             TPGlobalData.CurOnlineTime += 5;
             if (TimeUtil.IsNextDay())
             {
-                EventDispatcher.TriggerEvent(1007);
+                EventDispatcher.TriggerEvent(TPEventConst.EVENT_DAY_CHANGED);
             }
         }
 
         private void OnApplicationPause(bool isPause)
         {
-            EventDispatcher.TriggerEvent(1008, isPause);
+            EventDispatcher.TriggerEvent(TPEventConst.EVENT_ON_APPLICATION_PAUSE, isPause);
         }
     }
 }
