@@ -84,7 +84,7 @@ namespace ALRITRA
                     // can still reach its instance.
                     Hide();
                     Debug.Log("获取奖励");
-                    TPRequestMgr<GameNet>.Instance.StatAd("GameBubble", 0, 1);
+                    TPRequestMgr<GameNet>.Instance.StatAd(GameNet.GAME_CODE_RED_BUBBLE, 0, 1);
                     ShowSettleView();
                 }, null, true, "Bubble");
             }
@@ -97,7 +97,7 @@ namespace ALRITRA
 
         public void ShowSettleView()
         {
-            TPRequestMgr<GameNet>.Instance.FetchGameAward("GameBubble", (success, code, errMsg, gameServerData) =>
+            TPRequestMgr<GameNet>.Instance.FetchGameAward(GameNet.GAME_CODE_RED_BUBBLE, (success, code, errMsg, gameServerData) =>
             {
                 // Succeeds only with at least one award; only the first award is granted and
                 // shown.
@@ -140,7 +140,7 @@ namespace ALRITRA
         {
             public string GetGameCode()
             {
-                return "GameBubble";
+                return GameNet.GAME_CODE_RED_BUBBLE;
             }
 
             public GameData GetGameData()
@@ -196,7 +196,7 @@ namespace ALRITRA
                 {
                 }, null, adId =>
                 {
-                    TPRequestMgr<GameNet>.Instance.StatAd("GameBubble", 1, 1);
+                    TPRequestMgr<GameNet>.Instance.StatAd(GameNet.GAME_CODE_RED_BUBBLE, 1, 1);
                 }, adId =>
                 {
                     Debug.Log("刷新插屏:" + adId);
@@ -271,7 +271,7 @@ namespace ALRITRA
             // the network toast.
             if (TPGlobalData.bubbleData == null)
             {
-                TPRequestMgr<GameNet>.Instance.FetchGameInfo("GameBubble", (success, code, errMsg, gameServerData) =>
+                TPRequestMgr<GameNet>.Instance.FetchGameInfo(GameNet.GAME_CODE_RED_BUBBLE, (success, code, errMsg, gameServerData) =>
                 {
                     if (success)
                     {
@@ -334,7 +334,7 @@ namespace ALRITRA
                     lifeDelegate?.OnFailed(TPRedDismissReason.ServerNo);
                     // Server disabled envelopes: config is cleared and fetched again.
                     TPGlobalData.bubbleData = null;
-                    TPRequestMgr<GameNet>.Instance.FetchGameInfo("GameBubble", (success, code, errMsg, gameServerData) =>
+                    TPRequestMgr<GameNet>.Instance.FetchGameInfo(GameNet.GAME_CODE_RED_BUBBLE, (success, code, errMsg, gameServerData) =>
                     {
                         if (success)
                         {
@@ -346,7 +346,7 @@ namespace ALRITRA
             else
             {
                 lifeDelegate?.OnFailed(TPRedDismissReason.ServerNo);
-                TPRequestMgr<GameNet>.Instance.FetchGameInfo("GameBubble", (success, code, errMsg, gameServerData) =>
+                TPRequestMgr<GameNet>.Instance.FetchGameInfo(GameNet.GAME_CODE_RED_BUBBLE, (success, code, errMsg, gameServerData) =>
                 {
                     if (success)
                     {

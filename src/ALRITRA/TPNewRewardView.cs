@@ -115,7 +115,7 @@ namespace ALRITRA
             this.gameObject.SetActive(false);
             // The view is hidden, not destroyed, while the request runs, so the callback can still
             // reach fields and Instance.
-            TPRequestMgr<GameNet>.Instance.FetchGameAward("GameRegister", delegate (bool success, string code, string errMsg, GameData gameServerData) {
+            TPRequestMgr<GameNet>.Instance.FetchGameAward(GameNet.GAME_CODE_REGISTER, delegate (bool success, string code, string errMsg, GameData gameServerData) {
                 // On success the reward is credited locally at once; awards is assumed non-empty,
                 // since an empty array would throw at index 0.
                 if (success && gameServerData.awards != null)
@@ -225,7 +225,7 @@ namespace ALRITRA
             //业务编码
             string TPRedSettleView.TPRedSettleDataDelegate.GetGameCode()
             {
-                return "GameRegister";
+                return GameNet.GAME_CODE_REGISTER;
             }
         }
         //粒子显示在画布之上

@@ -97,7 +97,7 @@ namespace ALRITRA
             SdkMgr.MixtureAd.ShowMixtureAdByClient(TPTemplateConfig.Instance.normalRedInsAdId, delegate (string adId) {
             }, delegate (string adId) {
             }, null, delegate (string adId) {
-                TPRequestMgr<GameNet>.Instance.StatAd("GamePassEnvelope", 1, 1);
+                TPRequestMgr<GameNet>.Instance.StatAd(GameNet.GAME_CODE_RED_PASS, 1, 1);
                 lifeDelegate?.OnInsFinish();
                 TPArchiveManager.PassCloseInsCount += 1;
             }, delegate (string adId) {
@@ -135,7 +135,7 @@ namespace ALRITRA
                 }, delegate (string adId) {
                 }, delegate (string adId) {
                     Debug.Log("获取奖励");
-                    TPRequestMgr<GameNet>.Instance.StatAd("GamePassEnvelope", 0, 1);
+                    TPRequestMgr<GameNet>.Instance.StatAd(GameNet.GAME_CODE_RED_PASS, 0, 1);
                     // The reward callback can arrive after the view is destroyed; hasShowVideo is
                     // still set and keeps the settle-close interstitial from showing.
                     if (this != null)
@@ -160,7 +160,7 @@ namespace ALRITRA
             }
             this.gameObject.SetActive(false);
             //获取游戏的奖励
-            TPRequestMgr<GameNet>.Instance.FetchGameAward("GamePassEnvelope", delegate (bool success, string code, string errMsg, GameData gameServerData) {
+            TPRequestMgr<GameNet>.Instance.FetchGameAward(GameNet.GAME_CODE_RED_PASS, delegate (bool success, string code, string errMsg, GameData gameServerData) {
                 // passData is replaced with the fresh response, so doubled, the ad flags and the
                 // daily counts shown later come from this fetch.
                 if (success && gameServerData.awards != null)
@@ -262,7 +262,7 @@ namespace ALRITRA
                     {
                         SdkMgr.MixtureAd.PreloadByClient(TPTemplateConfig.Instance.normalRedInsAdId);
                     }
-                    TPRequestMgr<GameNet>.Instance.StatAd("GamePassEnvelope", 1, 1);
+                    TPRequestMgr<GameNet>.Instance.StatAd(GameNet.GAME_CODE_RED_PASS, 1, 1);
                     //插屏回调
                     TPView<TPPassRedView>.Instance.lifeDelegate?.OnInsFinish();
                 }, delegate (string adId) {
@@ -293,7 +293,7 @@ namespace ALRITRA
 
             string TPRedSettleView.TPRedSettleDataDelegate.GetGameCode()
             {
-                return "GamePassEnvelope";
+                return GameNet.GAME_CODE_RED_PASS;
             }
         }
 
@@ -379,7 +379,7 @@ namespace ALRITRA
                         lifeDelegate.OnFailed(TPRedDismissReason.ServerNo);
                     }
                     //重新获取配置数据
-                    TPRequestMgr<GameNet>.Instance.FetchGameAward("GamePassEnvelope", delegate (bool success, string code, string errMsg, GameData gameServerData) {
+                    TPRequestMgr<GameNet>.Instance.FetchGameAward(GameNet.GAME_CODE_RED_PASS, delegate (bool success, string code, string errMsg, GameData gameServerData) {
                         if (success)
                         {
                             TPGlobalData.passData = gameServerData;

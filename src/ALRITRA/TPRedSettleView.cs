@@ -57,7 +57,7 @@ namespace ALRITRA
 					lifeDelegate.OnDoubleComplete(false, "ad play failure");
 				}, (string adId) => { }, (string adId) => {
 					DismissNative();
-					TPRequestMgr<GameNet>.Instance.StatAd("GameRedEnvelope");
+					TPRequestMgr<GameNet>.Instance.StatAd(GameNet.GAME_CODE_RED);
 					// Runs after the reward ad reports completion; balances change only if the
 					// server call succeeds.
 					TPRequestMgr<GameNet>.Instance.FetchGameDouble(lifeDelegate.GetGameCode(), (bool success, string code, string errMsg, GameData gameServerData) => {

@@ -158,7 +158,7 @@ namespace ALRITRA
         //请求气泡红包配置
         private void FetchBubbleInfo()
         {
-            TPRequestMgr<GameNet>.Instance.FetchGameInfo("GameBubble", (success, code, errMsg, gameServerData) =>
+            TPRequestMgr<GameNet>.Instance.FetchGameInfo(GameNet.GAME_CODE_RED_BUBBLE, (success, code, errMsg, gameServerData) =>
             {
                 if (success)
                 {
@@ -169,7 +169,7 @@ namespace ALRITRA
         //请求大奖红包配置
         private void FetchPassRedInfo()
         {
-            TPRequestMgr<GameNet>.Instance.FetchGameInfo("GamePassEnvelope", (success, code, errMsg, gameServerData) =>
+            TPRequestMgr<GameNet>.Instance.FetchGameInfo(GameNet.GAME_CODE_RED_PASS, (success, code, errMsg, gameServerData) =>
             {
                 if (success)
                 {
@@ -180,7 +180,7 @@ namespace ALRITRA
         //请求新人奖励
         private void FetchRegisterAwardInfo()
         {
-            TPRequestMgr<GameNet>.Instance.FetchGameInfo("GameRegister", (success, code, errMsg, gameServerData) =>
+            TPRequestMgr<GameNet>.Instance.FetchGameInfo(GameNet.GAME_CODE_REGISTER, (success, code, errMsg, gameServerData) =>
             {
                 if (success)
                 {
@@ -191,7 +191,7 @@ namespace ALRITRA
         //转盘
         private void FetchTurntableInfo()
         {
-            Net.game.FetchGameInfo("GameRoundTablePlay", (success, code, errMsg, gameServerData) =>
+            Net.game.FetchGameInfo(GameNet.GAME_CODE_TURNTABLE_PLAY, (success, code, errMsg, gameServerData) =>
             {
                 if (success)
                 {

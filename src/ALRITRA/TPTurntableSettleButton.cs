@@ -52,7 +52,7 @@ namespace ALRITRA
 					}
 				}, (string adId) => {
 				}, (string adId) => {
-					TPRequestMgr<GameNet>.Instance.StatAd("GameRoundTablePlay");
+					TPRequestMgr<GameNet>.Instance.StatAd(GameNet.GAME_CODE_TURNTABLE_PLAY);
 					action?.Invoke();
 					if (!string.IsNullOrEmpty(eventName))
 					{

@@ -425,7 +425,7 @@ namespace ALRITRA
 
         private void GetDoubleCoin()
         {
-            TPRequestMgr<GameNet>.Instance.FetchGameDouble("GameRoundTablePlay", (bool success, string code, string errMsg, GameData gameServerData) =>
+            TPRequestMgr<GameNet>.Instance.FetchGameDouble(GameNet.GAME_CODE_TURNTABLE_PLAY, (bool success, string code, string errMsg, GameData gameServerData) =>
             {
                 if (success)
                 {

@@ -178,7 +178,7 @@ namespace ALRITRA
                 }, (string adId) =>
                 {
                     FetchAward();
-                    TPRequestMgr<GameNet>.Instance.StatAd("GameRoundTablePlay", 0, 1);
+                    TPRequestMgr<GameNet>.Instance.StatAd(GameNet.GAME_CODE_TURNTABLE_PLAY, 0, 1);
                 }, null, true);
             }
             else
@@ -292,7 +292,7 @@ namespace ALRITRA
                 // never shown.
                 gameObject.SetActive(false);
                 fragmentBtn.SetActive(false);
-                Net.game.FetchGameInfo("GameRoundTablePlay", delegate (bool success, string code, string errMsg, GameData gameServerData)
+                Net.game.FetchGameInfo(GameNet.GAME_CODE_TURNTABLE_PLAY, delegate (bool success, string code, string errMsg, GameData gameServerData)
                 {
                     if (success)
                     {
@@ -438,7 +438,7 @@ namespace ALRITRA
 
             GameServerRequestExtends extends = new GameServerRequestExtends();
             extends.activityId = fragmentActivityInfo.id;
-            TPRequestMgr<GameNet>.Instance.FetchGameAward("GameRoundTablePlay", delegate (bool success, string code, string errMsg, GameData gameServerData)
+            TPRequestMgr<GameNet>.Instance.FetchGameAward(GameNet.GAME_CODE_TURNTABLE_PLAY, delegate (bool success, string code, string errMsg, GameData gameServerData)
             {
                 // The result is handled only on success, and only if the fragment won is not
                 // already at its limit. Otherwise the spin is counted as failed and isRunning is
