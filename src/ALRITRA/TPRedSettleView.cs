@@ -67,11 +67,11 @@ namespace ALRITRA
 							// other type is ignored here.
 							foreach (var award in gameServerData.awards)
 							{
-								if (award.awardType == 0)
+								if (award.awardType == (int)TPRewardType.Coin)
 								{
 									TPGlobalData.coinAmount += award.amount;
 								}
-								else if (award.awardType == 8)
+								else if (award.awardType == (int)TPRewardType.CoinText)
 								{
 									TPGlobalData.moneyAmount += award.amount;
 								}

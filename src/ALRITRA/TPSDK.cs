@@ -68,11 +68,11 @@ namespace ALRITRA
                     // money directly, so the result depends on the order of balance entries.
                     foreach (var balanceInfo in TPGlobalData.userInfo.balanceInfos)
                     {
-                        if (balanceInfo.assetType == 0)
+                        if (balanceInfo.assetType == (int)TPRewardType.Coin)
                         {
                             TPGlobalData.coinAmount = balanceInfo.amount;
                         }
-                        else if (balanceInfo.assetType == 8)
+                        else if (balanceInfo.assetType == (int)TPRewardType.CoinText)
                         {
                             TPGlobalData.moneyAmount = balanceInfo.amount;
                         }
