@@ -12,13 +12,13 @@ public class BounceTween:MonoBehaviour
 
     void OnEnable()
     {
-        Sequence pepe = DOTween.Sequence();
+        Sequence sequence = DOTween.Sequence();
 
-        pepe.Append(transform.DOScale(1.2f, 0.2f));   // 这样就只要不同时调用setloops也不会互相影响
-        pepe.Append(transform.DOScale(0.9f, 0.2f));
-        pepe.Append(transform.DOScale(1.0f, 0.2f));
+        sequence.Append(transform.DOScale(1.2f, 0.2f));   // 这样就只要不同时调用setloops也不会互相影响
+        sequence.Append(transform.DOScale(0.9f, 0.2f));
+        sequence.Append(transform.DOScale(1.0f, 0.2f));
 
-        pepe.Play();
+        sequence.Play();
 
     }
 }

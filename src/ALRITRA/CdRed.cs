@@ -322,12 +322,12 @@ namespace ALRITRA
                 // isPause guards against a resume without a recorded pause.
                 if (isPause)
                 {
-                    float prefab = Time.realtimeSinceStartup - prePauseTime;
+                    float pausedTime = Time.realtimeSinceStartup - prePauseTime;
                     if (cacheTime > 0)
                     {
-                        if (cacheTime > prefab)
+                        if (cacheTime > pausedTime)
                         {
-                            cacheTime -= (int)prefab;
+                            cacheTime -= (int)pausedTime;
                         }
                         else
                         {
@@ -336,9 +336,9 @@ namespace ALRITRA
                     }
                     if (blockCacheTime > 0)
                     {
-                        if (blockCacheTime > prefab)
+                        if (blockCacheTime > pausedTime)
                         {
-                            blockCacheTime -= (int)prefab;
+                            blockCacheTime -= (int)pausedTime;
                         }
                         else
                         {

@@ -242,9 +242,9 @@ namespace ALRITRA
                     if (userInfo.thirdPartType == 0)
                     {
                         Debug.Log("TPSDK.thirdPartType:");
-                        BindWX("login_wechatlogin", (success1, wxUserInfo) =>
+                        BindWX("login_wechatlogin", (bindSuccess, wxUserInfo) =>
                         {
-                            if (success1)
+                            if (bindSuccess)
                             {
                                 loginComplete?.Invoke(true, userInfo);
                             }

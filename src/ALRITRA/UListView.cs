@@ -168,16 +168,16 @@ namespace ALRITRA
             // Instances are pooled by position. A hidden one is reactivated rather than recreated.
             if (index < lstItems.Count)
             {
-                GameObject gameObject1 = lstItems[index];
-                if (!gameObject1.activeSelf)
+                GameObject item = lstItems[index];
+                if (!item.activeSelf)
                 {
-                    gameObject1.SetActive(true);
+                    item.SetActive(true);
                 }
                 return lstItems[index];
             }
-            GameObject gameObject2 = GameObject.Instantiate(itemPrefab);
-            lstItems.Add(gameObject2);
-            return gameObject2;
+            GameObject newItem = GameObject.Instantiate(itemPrefab);
+            lstItems.Add(newItem);
+            return newItem;
         }
 
         public override void HideNonuseableItems()
