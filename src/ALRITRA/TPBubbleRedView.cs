@@ -249,9 +249,8 @@ namespace ALRITRA
 
         private void Layout(Vector3 position)
         {
-            var transform1 = transform;
             // First sibling so other views under the canvas draw above the bubble.
-            transform1.SetSiblingIndex(0);
+            transform.SetSiblingIndex(0);
             lifeDelegate?.OnShow();
 
             EventTrackCategory.Track(SdkMgr.EventTracker, "Bubble_show");

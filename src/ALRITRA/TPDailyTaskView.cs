@@ -84,9 +84,9 @@ namespace ALRITRA
         {
             private bool isUpdate;
 
-            public TaskDataImp(bool v)
+            public TaskDataImp(bool isUpdate)
             {
-                isUpdate = v;
+                this.isUpdate = isUpdate;
             }
 
             public void OnFailure(string msg)
@@ -204,8 +204,7 @@ namespace ALRITRA
                     {
                         GameAward gameAward = gameServerData.awards[0];
                         TPGlobalData.coinAmount += gameAward.amount;
-                        TPRedSettleView.TPRedSettleDataDelegate tpRedSettleView = new TPDailyTaskSettleImp(this, taskData, gameServerData, gameAward, lifeDelegate);
-                        TPRedSettleView.Show(tpRedSettleView);
+                        TPRedSettleView.Show(new TPDailyTaskSettleImp(this, taskData, gameServerData, gameAward, lifeDelegate));
                         TPView<TPDailyTaskView>.Instance.lifeDelegate?.OnOpen(gameCode);
                         // The task is marked received locally, then the list is rebuilt so its row
                         // shows the received state.

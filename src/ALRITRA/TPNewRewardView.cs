@@ -233,12 +233,11 @@ namespace ALRITRA
         {
             // Assumes the direct parent holds a Canvas; particles are drawn one order above it so
             // they appear over the UI.
-            int num = base.transform.parent.GetComponent<Canvas>().sortingOrder;
+            int order = base.transform.parent.GetComponent<Canvas>().sortingOrder;
             ParticleSystem[] componentsInChildren = base.transform.GetComponentsInChildren<ParticleSystem>();
             for (int i = 0; i < componentsInChildren.Length; i++)
             {
-                Renderer component = componentsInChildren[i].GetComponent<Renderer>();
-                component.sortingOrder = num + 1;
+                componentsInChildren[i].GetComponent<Renderer>().sortingOrder = order + 1;
             }
         }
 

@@ -292,11 +292,10 @@ namespace ALRITRA
             var order = base.transform.parent.GetComponent<Canvas>().sortingOrder;
             foreach (var item in base.transform.GetComponentsInChildren<ParticleSystem>())
             {
-                var obj = (item as Component);
-                obj.transform.localScale = vec;
+                item.transform.localScale = vec;
                 // One above the parent canvas order, so the confetti draws over this view instead
                 // of behind its canvas.
-                obj.GetComponent<Renderer>().sortingOrder = order + 1;
+                item.GetComponent<Renderer>().sortingOrder = order + 1;
             }
         }
 

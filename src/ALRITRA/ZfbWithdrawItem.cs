@@ -36,11 +36,10 @@ namespace ALRITRA
 
         private void SwitchToGray(Image image, bool gray)
         {
-            int temp = (gray ? 1 : 0);
             //灰度系数（0--1）
             // Each item grays its own copy; the material from the prefab is shared by all items.
             if (ownMaterial == null) image.material = ownMaterial = Instantiate(image.material);
-            image.material.SetFloat("_GrayScale", temp);
+            image.material.SetFloat("_GrayScale", gray ? 1 : 0);
         }
     }
 }
