@@ -76,7 +76,7 @@ namespace ALRITRA
         {
             lifeDelegate?.OnShow();
             canvasGroup.alpha = 0;
-            ShortcutExtensions46.DOFade(canvasGroup, 1, 0.3f);
+            canvasGroup.DOFade(1, 0.3f);
             closeBtn.StartTimer(0, 0);
             gameCode = code;
             passData = data;

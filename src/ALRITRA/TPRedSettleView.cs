@@ -139,7 +139,7 @@ namespace ALRITRA
 				// Converts the unused game-space height above "maxHeight" into screen pixels, so
 				// the native ad sits below the panel. For example, with GameHeight 1920, a panel
 				// height of 1200 and a screen height of 2400, this gives 900.
-				topDistance = (float)((TPGlobalData.GameHeight - Mathf.Abs(transform.Find("maxHeight").GetComponent<RectTransform>().rect.height)) * Screen.height / TPGlobalData.GameHeight);
+				topDistance = (TPGlobalData.GameHeight - Mathf.Abs(transform.Find("maxHeight").GetComponent<RectTransform>().rect.height)) * Screen.height / TPGlobalData.GameHeight;
 				maxHeight = Screen.height - topDistance;
 				Debug.Log("···········打开原生广告！！！");
                 ShowNative();

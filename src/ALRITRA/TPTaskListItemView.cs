@@ -66,7 +66,7 @@ namespace ALRITRA {
                                 imageAward.sprite = spriteGold;
                                 // Amounts are in ten-thousandths of a yuan, with two decimals. For
                                 // example, 12345 shows as "1.23元".
-                                amout.text = ((float)taskData.gameDailyTaskData.award.amount / 10000).ToString("f2") + "元";
+                                amout.text = (taskData.gameDailyTaskData.award.amount / 10000).ToString("f2") + "元";
                                 break;
                             }
                         default:
