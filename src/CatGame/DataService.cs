@@ -53,7 +53,7 @@ namespace CatGame
 			}
 			// Marks when the last charge was added, for the countdown shown by listeners.
 			coolDownTime = Time.time;
-			Notification notify = new Notification(109);
+			Notification notify = new Notification(FortuneEvent.itmeChange);
 			notify.SetInt("count", playerData.count);
 			notify.SetFloat("coolDownTime", coolDownTime);
 			notify.Send();
@@ -116,10 +116,10 @@ namespace CatGame
 
 			}
 
-			MessageDispacher.Instance.AddNotification(100, Compound);
-			MessageDispacher.Instance.AddNotification(103, ItemBoxContainer);
-			MessageDispacher.Instance.AddNotification(104, GridIdChange);
-			MessageDispacher.Instance.AddNotification(105, Buy);
+			MessageDispacher.Instance.AddNotification(FortuneEvent.compound, Compound);
+			MessageDispacher.Instance.AddNotification(FortuneEvent.container, ItemBoxContainer);
+			MessageDispacher.Instance.AddNotification(FortuneEvent.gridIdChange, GridIdChange);
+			MessageDispacher.Instance.AddNotification(FortuneEvent.buy, Buy);
 			///打卡记录
 			MessageDispacher.Instance.AddNotification(FortuneEvent.AddRecordCount, RecordScenic);
 			MessageDispacher.Instance.AddNotification(FortuneEvent.UserInfoUpdata, (Notification notify) => {
@@ -171,7 +171,7 @@ namespace CatGame
 			if (_playerData.entityList.Count >= Game.instance.gameConfig.maxCount)
 			{
 				//提示购买回调
-				Notification notify1 = new Notification(108);
+				Notification notify1 = new Notification(FortuneEvent.ShowTips);
 				notify1.SetString("Tips", "位置已满，请先合成猫");
 				notify1.Send();
 				return;
@@ -180,7 +180,7 @@ namespace CatGame
 			if (this.count <= 0)
 			{
 				//提示购买回调
-				Notification notify1 = new Notification(108);
+				Notification notify1 = new Notification(FortuneEvent.ShowTips);
 				notify1.SetString("Tips", "稍等正在冷却");
 				notify1.Send();
 				return;
@@ -191,14 +191,14 @@ namespace CatGame
 			var entityBasics = Game.instance.storeService.GetEntity(Math.Max(level - Game.instance.gameConfig.Margin, 1));
 
 			_playerData.entityList.Add(entityBasics);
-			Notification notify_dispach = new Notification(106);
+			Notification notify_dispach = new Notification(FortuneEvent.addNewEntity);
 			notify_dispach.SetItem("newEntity", entityBasics);
 			notify_dispach.SetInt("count", playerData.count);
 			notify_dispach.Send();
 
 			//开始倒计时
 			Timer.instance.RegisterAction(CoolDown, Game.instance.gameConfig.BuyInterval, true);
-			Notification notify_Count = new Notification(109);
+			Notification notify_Count = new Notification(FortuneEvent.itmeChange);
 			notify_Count.SetInt("count", playerData.count);
 			notify_Count.SetFloat("coolDownTime", coolDownTime);
 			Debug.Log("购买调用？？ ");
@@ -234,7 +234,7 @@ namespace CatGame
 			if (dragItem.entity.level >= Game.instance.gameConfig.MaxLevel)
 			{
 				//提示购买回调
-				Notification notify1 = new Notification(108);
+				Notification notify1 = new Notification(FortuneEvent.ShowTips);
 				notify1.SetString("Tips", "已经是最高等级不能再合成");
 				notify1.Send();
 				dragItem.ReturnToTheOrigin();
@@ -258,7 +258,7 @@ namespace CatGame
 				}
 
 				//通知删除旧猫 
-				Notification notifyRemove = new Notification(107);
+				Notification notifyRemove = new Notification(FortuneEvent.removeItemBox);
                 notifyRemove.SetItem("removeItem", dragItem);
                 notifyRemove.Send();
 				//通知删除旧猫 
@@ -266,7 +266,7 @@ namespace CatGame
 				notifyRemove.Send();
 
 				//新生成
-				Notification notify_Dispach = new Notification(102);
+				Notification notify_Dispach = new Notification(FortuneEvent.Upgrade);
                 notify_Dispach.SetItem("newEntity", entityBasics);
 				notify_Dispach.SetInt("count", _playerData.spliceCount);
 				notify_Dispach.SetInt("exhibitionCatChange", 1);

@@ -86,7 +86,7 @@ namespace CatGame
 					Debug.Log("猫");
 					Debug.Log(targetPos.name);
 					//猫
-					var notify = new Notification(100);
+					var notify = new Notification(FortuneEvent.compound);
 					notify.SetItem("dragItem", this);
 					notify.SetItem("gridItem", targetPos.GetComponentInChildren<ItemBox>());
 
@@ -94,7 +94,7 @@ namespace CatGame
 				}
                 else
                 {
-					var notify = new Notification(101);
+					var notify = new Notification(FortuneEvent.placement);
 					notify.SetItem("dragItem", this);
 					notify.SetItem("grid", targetPos.GetComponent<Grid>());
 
@@ -113,7 +113,7 @@ namespace CatGame
 				{
 					gridIItem = targetPos.GetComponentInParent<ItemBox>();
 				}
-				var notify = new Notification(100);
+				var notify = new Notification(FortuneEvent.compound);
 				notify.SetItem("dragItem", this);
 				notify.SetItem("gridItem", gridIItem);
 
@@ -121,7 +121,7 @@ namespace CatGame
 			}
 			else if (targetPos.layer == 8)
 			{
-				var notify = new Notification(103);
+				var notify = new Notification(FortuneEvent.container);
 				notify.SetItem("dragItem", this);
 				notify.Send();
 			} else if (targetPos.layer == 9 || targetPos.name == "catAnimation") {
