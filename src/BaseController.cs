@@ -17,8 +17,7 @@ public class BaseController<T> : MonoBehaviour where T : Component
     {
         GameObject objControl = new GameObject(typeof(T).Name);
         objControl.transform.SetParent(lfTransform);
-        T baseController = objControl.AddComponent<T>();
-        _instance = baseController;
+        _instance = objControl.AddComponent<T>();
         return _instance;
     }
 }

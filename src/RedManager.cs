@@ -203,7 +203,7 @@ public class RedManager : MonoBehaviour {
                     //早就领取离开后再回来
                     waitPanel.SetActive(true);
                     waitPanel.transform.DOScale(0, 0);
-                    var tweener = waitPanel.transform.DOScale(0.3f, 0.5f).SetEase(Ease.OutBounce);
+                    waitPanel.transform.DOScale(0.3f, 0.5f).SetEase(Ease.OutBounce);
                     waitPanel.transform.DOScale(0.1f, 0.5f).SetDelay(1);
                     waitPanel.transform.DOMove(smallRedBtn.transform.position, 0.5f).SetDelay(1)
                       .OnComplete(() =>

@@ -361,7 +361,7 @@ public class UIManager : Manager<UIManager>
     public Vector2 Size2ViewPoint(Vector2 size)
     {
         CanvasScaler scaler = UiRoot.GetComponent<CanvasScaler>();
-        float scale = (float)Screen.width / scaler.referenceResolution.x;
+        float scale = Screen.width / scaler.referenceResolution.x;
         return new Vector2(size.x * scale / Screen.width, size.y * scale / Screen.height);
 
     }

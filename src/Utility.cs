@@ -31,8 +31,7 @@ public class Utility
         {
             try
             {
-                T obj = JsonConvert.DeserializeObject<T>(File.ReadAllText(filePath));
-                return obj;
+                return JsonConvert.DeserializeObject<T>(File.ReadAllText(filePath));
             }
             catch (JsonException)
             {

@@ -97,11 +97,10 @@ namespace CatGame
             isTouch = false;
             // The integer overload excludes the upper bound, so the hand hint appears after 5 to 9
             // seconds.
-            int f = UnityEngine.Random.Range(5, 10);
             Timer.instance.RegisterAction(() =>
             {
                 handImage.SetActive(true);
-            }, f, false);
+            }, UnityEngine.Random.Range(5, 10), false);
         }
     }
 }

@@ -69,10 +69,9 @@ namespace CatGame
                 {
                     
                     Register<Store>(field.GetValue(GamejsonConfig).ToString());
-                    var m = GetConfig<Store>();
                     // Registration must come before this read; GetConfig returns null for an
                     // unregistered type and Count would then throw.
-                    MaxLevel = m.storeConfigs.Count;
+                    MaxLevel = GetConfig<Store>().storeConfigs.Count;
                 }
                 else if (field.Name== "Scenery")
                 {

@@ -75,7 +75,6 @@ namespace CatGame
 				return;
 			}
 
-			var gridItem = targetPos.GetComponent<Grid>();
 			// Layer 6 is a grid slot; an occupied slot is treated as a merge, an empty one as a
 			// move.
 			if (targetPos.layer == 6)

@@ -265,8 +265,7 @@ namespace CatGame
                 print(item.placeName + " 主UI 读图" + item.icon);
             }
             // Only the first landmark image is shown, so a map without landmarks throws here.
-            Sprite tmpEntity = Resources.Load<Sprite>("Texture/" + tmpMap.landmark[0].icon);
-            imageScenic.sprite = tmpEntity;
+            imageScenic.sprite = Resources.Load<Sprite>("Texture/" + tmpMap.landmark[0].icon);
         }
 
         private void StartCatWalk(Notification notify)

@@ -42,8 +42,7 @@ namespace CatGame
 			Landmark landmark = Game.instance.gameConfig.GetConfig<Map>().landmark.Find(p => p.id == map.landmark[Game.instance.dataService.playerData.GetRecordCount].id);
 			textTitle.text = landmark.placeName;
 			textIntroduce.text = landmark.describe;
-			Sprite sprite = Resources.Load<Sprite>("Texture/" + landmark.icon);
-			Imagephoto.sprite = sprite;
+			Imagephoto.sprite = Resources.Load<Sprite>("Texture/" + landmark.icon);
 		}
 
 

@@ -19,8 +19,7 @@ namespace CatGame
         public override void OnLoadData(object[] args)
         {
             base.OnLoadData(args);
-            string text = args[0] as string;
-            tipsText.text = text;
+            tipsText.text = args[0] as string;
 
         }
 

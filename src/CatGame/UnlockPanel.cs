@@ -37,7 +37,7 @@ namespace CatGame
 
             // The slider is full at 3 m/s; faster cats overflow past 1 and are clamped by the
             // slider's range, e.g. speed 1.5 shows half full.
-            SliderSpeed.value = (float)(entity.speed / 3.0f);
+            SliderSpeed.value = entity.speed / 3.0f;
 
             ImageCat.sprite = Manager<ResManager>.Instance.LoadSprite("cat/" + entity.icon);
         }
