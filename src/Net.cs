@@ -36,18 +36,18 @@ public class Net : MonoBehaviour, GameNet.GameNetDelegate, StepNet.StepNetDelega
             return;
         }
 
-        var isGameObjectExisted = typeof(Net).Name;
+        var gameObjectName = typeof(Net).Name;
 
         if (!_isInitialized)
         {
             // Guards a repeated Init, such as a retry after a failed login, against duplicate
             // components and log handlers.
-            if (!GameObject.Find(isGameObjectExisted))
+            if (!GameObject.Find(gameObjectName))
             {
                 // One reporter serves umk, game and strategy; step gets none.
                 var netQulityReportImp = new NetQulityReportImp();
 
-                var gameObject = new GameObject(isGameObjectExisted);
+                var gameObject = new GameObject(gameObjectName);
                 var net = gameObject.AddComponent<Net>();
 
                 umk = gameObject.AddComponent<UmkNet>();

@@ -5,13 +5,13 @@ using UnityEngine;
 /// </summary>
 public static class PlayerPrefUtlis
 {
-    public static void SetPlayerPref(string names, int key)
+    public static void SetPlayerPref(string key, int value)
     {
-        PlayerPrefs.SetInt(names, key);
+        PlayerPrefs.SetInt(key, value);
     }
 
-    public static int GetPlayerPref(string names)
+    public static int GetPlayerPref(string key)
     {
-        return PlayerPrefs.GetInt(names, 0);
+        return PlayerPrefs.GetInt(key, 0);
     }
 }

@@ -11,7 +11,7 @@ public class SoundMgr
 
     AudioSource bgSource;
     List<AudioSource> AudioSourceList;
-    bool effectSound = false;
+    bool effectMute = false;
 
     public SoundMgr()
     {
@@ -55,7 +55,7 @@ public class SoundMgr
             AudioSourceList.Add(source);
             // A new source takes the current effect mute state, so it matches the sources made
             // earlier.
-            source.mute = effectSound;
+            source.mute = effectMute;
         }
         source.clip = clip;
         source.loop = loop;
@@ -92,7 +92,7 @@ public class SoundMgr
         {
             value.mute = !open;
         }
-        effectSound = !open;
+        effectMute = !open;
     }
 
 }

@@ -167,7 +167,7 @@ namespace CatGame
 
         private void UpdateImageMask()
         {
-            var tmpList = Game.instance.gameConfig.GetConfig<Store>();
+            var tmpStore = Game.instance.gameConfig.GetConfig<Store>();
             // The mask shows the cat Margin levels below the player's, never below level 1; e.g.
             // level 5 with Margin 2 shows level 3. Store must contain that level or tmpEntity is
             // null.
@@ -176,7 +176,7 @@ namespace CatGame
             {
                 level = 1;
             }
-            Entity tmpEntity = tmpList.storeConfigs.Find(p => p.level == level);
+            Entity tmpEntity = tmpStore.storeConfigs.Find(p => p.level == level);
             imageMask.sprite = Manager<ResManager>.Instance.LoadSprite("cat/" + tmpEntity.icon);
         }
 

@@ -97,7 +97,7 @@ namespace CatGame
         {
             // recordCount is indexed by city level, not by list position.
             int recordCount = Game.instance.dataService.playerData.recordCount[tmpScenic.level];//已经打卡次数
-            int xx = ClockList.Count - recordCount;
+            int unrecordedCount = ClockList.Count - recordCount;
             //需要改变的次数
             int changeCount = Game.instance.dataService.playerData.clockCount;//打卡次数
 
@@ -105,7 +105,7 @@ namespace CatGame
             {
                 ClockList[i].SetRecord(i < recordCount ? false : true);
             }
-            if (xx > 0)
+            if (unrecordedCount > 0)
             {
                 for (int i = recordCount; i < ClockList.Count; i++)
                 {
@@ -316,12 +316,12 @@ namespace CatGame
             for (int i = tmpSceniclID; i < ScenicID; i++)
             {
                 GameObject GO = Manager<ResManager>.Instance.LoadPrefab("Map/line");
-                Vector3 vector = ScenicList[i].transform.position;
-                Vector3 vector1 = ScenicList[i + 1].transform.position;
+                Vector3 position = ScenicList[i].transform.position;
+                Vector3 nextPosition = ScenicList[i + 1].transform.position;
                 GO.transform.parent = tieLinePanel;
-                GO.transform.position = vector;
-                GO.GetComponent<RectTransform>().sizeDelta = new Vector2(8, Vector3.Distance(vector, vector1));
-                double cosAngleChange = Mathf.Atan2(vector.y - vector1.y, vector.x - vector1.x) * 180 / 3.141593f;
+                GO.transform.position = position;
+                GO.GetComponent<RectTransform>().sizeDelta = new Vector2(8, Vector3.Distance(position, nextPosition));
+                double cosAngleChange = Mathf.Atan2(position.y - nextPosition.y, position.x - nextPosition.x) * 180 / 3.141593f;
                 GO.transform.rotation = Quaternion.Euler(0, 0, (float)cosAngleChange + 270);
             }
             tmpSceniclID = ScenicID;

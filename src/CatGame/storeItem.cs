@@ -77,11 +77,11 @@ namespace CatGame
             Store store = Game.instance.gameConfig.GetConfig<Store>();
             storeItemList = store.storeConfigs;
         }
-        public Entity GetEntity(int v)
+        public Entity GetEntity(int level)
         {
             // Returns a clone, so changes to a placed item never reach the config list. Throws if
             // no entry has that level.
-            return storeItemList.Find(p => p.level == v).Clone();
+            return storeItemList.Find(p => p.level == level).Clone();
         }
     }
 }
