@@ -34,8 +34,7 @@ public class HeadPortraitsPanel : UIPanel
         // Index 2 relies on the prefab order: the button itself, then one child, then the knob. A
         // changed hierarchy moves the wrong object or throws.
         Transform toggle = go.transform.GetComponentsInChildren<Transform>()[2];
-        Vector3 toggle_vector = toggle.localPosition;
-        toggle.localPosition = new Vector3(-toggle_vector.x, 0, 0);
+        toggle.localPosition = new Vector3(-toggle.localPosition.x, 0, 0);
         Text text = go.GetComponentInChildren<Text>();
         // Knob on the right (x > 0) means off, so the label reads "关" and the stored value is 1.
         if (toggle.localPosition.x > 0)

@@ -108,8 +108,7 @@ public class UIManager : Manager<UIManager>
             dicOpenPanels.Add(panelId, panel);
         }
 
-        string name = dicPanelPath[panelId];
-        panel.name = Path.GetFileName(name); ;
+        panel.name = Path.GetFileName(dicPanelPath[panelId]); ;
 
         panel.OnLoad();
         panel.OnLoadData(_params);
@@ -123,8 +122,7 @@ public class UIManager : Manager<UIManager>
     {
         if (dicOpenPanels.ContainsKey(panelId))
         {
-            UIPanel panel = dicOpenPanels[panelId];
-            CloseUI(panel, destroy);
+            CloseUI(dicOpenPanels[panelId], destroy);
         }
 
     }

@@ -191,9 +191,8 @@ namespace CatGame
                 GameObject tmpGo = Manager<ResManager>.Instance.LoadPrefab("Map/ClockNode");
                 tmpGo.transform.SetParent(ClockObj);
                 tmpGo.transform.localScale = Vector3.one;
-                ClockNode tmpPanel = tmpGo.GetComponent<ClockNode>();
 
-                ClockList.Add(tmpPanel);
+                ClockList.Add(tmpGo.GetComponent<ClockNode>());
             }
             IsRecord2(tmpScenic);
             GetSubsectionDistance(tmpMap, tmpScenic, strings);
