@@ -108,8 +108,7 @@ public class UIManager : Manager<UIManager>
             dicOpenPanels.Add(panelId, panel);
         }
 
-        string name = dicPanelPath[panelId];
-        panel.name = Path.GetFileName(name); ;
+        panel.name = Path.GetFileName(dicPanelPath[panelId]); ;
 
         panel.OnLoad();
         panel.OnLoadData(_params);
@@ -123,8 +122,7 @@ public class UIManager : Manager<UIManager>
     {
         if (dicOpenPanels.ContainsKey(panelId))
         {
-            UIPanel panel = dicOpenPanels[panelId];
-            CloseUI(panel, destroy);
+            CloseUI(dicOpenPanels[panelId], destroy);
         }
 
     }
@@ -361,7 +359,7 @@ public class UIManager : Manager<UIManager>
     public Vector2 Size2ViewPoint(Vector2 size)
     {
         CanvasScaler scaler = UiRoot.GetComponent<CanvasScaler>();
-        float scale = (float)Screen.width / scaler.referenceResolution.x;
+        float scale = Screen.width / scaler.referenceResolution.x;
         return new Vector2(size.x * scale / Screen.width, size.y * scale / Screen.height);
 
     }
